@@ -1,0 +1,16 @@
+/// <summary>
+/// Plays the anti bug particle, enabling its object first if it is inactive.
+/// </summary>
+public class AntibugParticle : PowerupParticle
+{
+    public override void Activate(float powerupActivateTime)
+    {
+        if (!particle.gameObject.activeInHierarchy)
+            particle.gameObject.SetActive(true);
+        particle.Play();
+    }
+    public override void DeActivate()
+    {
+        particle.Stop();
+    }
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// Plays the bee booster particle, enabling its object first if it is inactive.
+/// </summary>
+public class BeLikeBeeParticle : PowerupParticle
+{
+    public override void Activate(float powerupActivateTime)
+    {
+        if (!particle.gameObject.activeInHierarchy)
+            particle.gameObject.SetActive(true);
+        particle.Play();
+    }
+    public override void DeActivate()
+    {
+        particle.Stop();
+        
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class BoxTreeData
+{
+    public string key;
+    public int seed;
+}
+
+/// <summary>
+/// Persistent store for box trees under the key KEY_BoxTreeData.
+/// </summary>
+public class BoxTreeStorage : PersistentDataStorage
+{
+    protected override void SetPath()
+    {
+        path = "KEY_BoxTreeData";
+    }
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+
+public class LookYourBoosterIsActiveTutorialStep : TutorialStep
+{
+    #region Par1
+
+    [SerializeField] private Transform miracleRainActivator;
+    [SerializeField] private RectTransform containerTrans;
+
+    [SerializeField] private float offset;
+
+    #endregion Par1
+
+    #region Par2
+
+    public override void Activate()
+    {
+    }
+
+    /// <summary>
+    /// Chains straight into the upgrade-booster step.
+    /// </summary>
+    public void Completed()
+    {
+        TutorialManager instance = TutorialManager.instance;
+        instance.CompletedCurrentStep();
+        instance.Activate(TutorialType.UpgradeBooster);
+    }
+
+    public override void DeActivate()
+    {
+        //Get the current canvas
+        Canvas canvas1 = miracleRainActivator.gameObject.GetComponent<Canvas>();
+        if(canvas1 != null)
+        {
+            DestroyImmediate(canvas1);
+        }
+    }
+    #endregion Par2
+}

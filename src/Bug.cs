@@ -110,7 +110,7 @@ public class Bug : MonoBehaviour
             .SetOptions(false, AxisConstraint.Z, AxisConstraint.Z)
             .SetLookAt(.01f, childAvatar.right).OnComplete(() =>
             {
-                animState = BugAnimState.Flying;
+                animState = BugAnimState.Alive;
                 childAvatar.transform.localRotation = Quaternion.identity;
                 var ease = GetEaseRandom();
                 // Incremental looping with closed-path options repeats the patrol indefinitely; it

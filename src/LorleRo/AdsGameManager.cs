@@ -246,7 +246,7 @@ namespace LorleRo {
     /// Với mỗi lần Show ads Interstitial (RewardwardVideo vẫn được show) thì sẽ bị delay lại 1 thời gian.
     /// </summary>
     /// <param name="onShowInterstitialCompletedParam"></param>
-    public void ShowInterstitialWithCheckDelayTime (Callback onShowInterstitialCompletedParam) {
+    public void ShowInterstitialWithCheckDelayTime (Callback onShowInterstitialCompletedParam = null) {
       Debug.Log (TAG + "Show ShowInterstitialWithCheckDelayTime");
       // Showing is blocked, but the callback still runs so the caller's flow goes on.
       if (!_isDelayShowInterstitial) {

@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The typed commands of the start: one line each, acting on the live scene the way a player's
+    /// finger, keys and eyes would.
+    /// </summary>
+    public class Commands
+    {
+        private readonly Action<string> output;
+
+        public bool QuitRequested { get; private set; }
+
+        /// <summary>Real seconds the game must run before the next command is taken.</summary>
+        public float WaitSeconds { get; private set; }
+
+        public Commands(Action<string> output)
+        {
+            this.output = output;
+        }
+
+        public void Execute(string line)
+        {
+            WaitSeconds = 0;
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                return;
+            }
+            string arg = words.Length > 1 ? words[1] : null;
+            string rest = words.Length > 2 ? string.Join(" ", words.Skip(2)) : "";
+            switch (words[0].ToLowerInvariant())
+            {
+                case "show":
+                    Show(arg);
+                    break;
+                case "click":
+                    Click(arg);
+                    break;
+                case "tap":
+                    Tap(arg);
+                    break;
+                case "drag":
+                    Drag(arg, words.Length > 2 ? words[2] : null);
+                    break;
+                case "key":
+                    KeyCode key;
+                    if (Enum.TryParse(arg, true, out key))
+                    {
+                        Engine.PressKey(key);
+                    }
+                    else
+                    {
+                        output("no key " + arg);
+                    }
+                    break;
+                case "type":
+                    WithComponent<InputField>(arg, "input field", field => field.text = rest);
+                    break;
+                case "toggle":
+                    WithComponent<Toggle>(arg, "toggle", toggle => toggle.isOn = !toggle.isOn);
+                    break;
+                case "choose":
+                    WithComponent<Dropdown>(arg, "dropdown", dropdown => dropdown.value = int.Parse(rest));
+                    break;
+                case "wait":
+                    float seconds;
+                    WaitSeconds = float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) ? seconds : 0;
+                    break;
+                case "pause":
+                    Engine.Pause(true);
+                    break;
+                case "resume":
+                    Engine.Pause(false);
+                    break;
+                case "quit":
+                    QuitRequested = true;
+                    break;
+                default:
+                    output("unknown command: " + words[0]);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Every live active object under the roots (or under the object named), one line each, with
+        /// what a person would see on it.
+        /// </summary>
+        public void Show(string name)
+        {
+            IEnumerable<GameObject> roots = Engine.Roots();
+            if (name != null)
+            {
+                GameObject found = Find(name);
+                if (found == null)
+                {
+                    output("nothing named " + name);
+                    return;
+                }
+                roots = new[] { found };
+            }
+            foreach (GameObject root in roots)
+            {
+                foreach (Transform t in Walk(root.transform))
+                {
+                    string seen = Describe(t.gameObject);
+                    if (seen.Length > 0)
+                    {
+                        output(PathOf(t) + seen);
+                    }
+                }
+            }
+        }
+
+        private void Click(string name)
+        {
+            GameObject target = Find(name, go => go.GetComponent<Button>() != null);
+            if (target == null)
+            {
+                output("no button " + name);
+                return;
+            }
+            Button button = target.GetComponent<Button>();
+            if (!button.interactable)
+            {
+                output(name + " cannot be tapped");
+                return;
+            }
+            Pointer(target, (IPointerClickHandler h, PointerEventData e) => h.OnPointerClick(e));
+        }
+
+        private void Tap(string name)
+        {
+            GameObject target = Find(name);
+            if (target == null)
+            {
+                output("nothing named " + name);
+                return;
+            }
+            Pointer(target, (IPointerDownHandler h, PointerEventData e) => h.OnPointerDown(e));
+            Pointer(target, (IPointerUpHandler h, PointerEventData e) => h.OnPointerUp(e));
+            Pointer(target, (IPointerClickHandler h, PointerEventData e) => h.OnPointerClick(e));
+        }
+
+        private void Drag(string name, string targetName)
+        {
+            GameObject source = Find(name);
+            GameObject target = targetName == null ? null : Find(targetName);
+            if (source == null || target == null)
+            {
+                output("nothing named " + (source == null ? name : targetName));
+                return;
+            }
+            Vector2 from = ScreenPoint(source);
+            Vector2 to = ScreenPoint(target);
+            PointerEventData data = new PointerEventData(null) { position = from, pressPosition = from };
+            Send<IPointerDownHandler>(source, h => h.OnPointerDown(data));
+            Send<IBeginDragHandler>(source, h => h.OnBeginDrag(data));
+            for (int step = 1; step <= 5; step++)
+            {
+                Vector2 next = Vector2.Lerp(from, to, step / 5f);
+                data.delta = next - data.position;
+                data.position = next;
+                Send<IDragHandler>(source, h => h.OnDrag(data));
+            }
+            Send<IEndDragHandler>(source, h => h.OnEndDrag(data));
+            Send<IPointerUpHandler>(source, h => h.OnPointerUp(data));
+        }
+
+        private void Pointer<T>(GameObject target, Action<T, PointerEventData> call) where T : class
+        {
+            Vector2 at = ScreenPoint(target);
+            PointerEventData data = new PointerEventData(null) { position = at, pressPosition = at };
+            Send<T>(target, h => call(h, data));
+        }
+
+        /// <summary>
+        /// Hands the event to the nearest object, from the target upwards, that handles it, as
+        /// Unity's event system bubbles a pointer event.
+        /// </summary>
+        private static void Send<T>(GameObject target, Action<T> call) where T : class
+        {
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                T[] handlers = t.GetComponents<Component>().OfType<T>().ToArray();
+                if (handlers.Length > 0)
+                {
+                    foreach (T handler in handlers)
+                    {
+                        call(handler);
+                    }
+                    return;
+                }
+            }
+        }
+
+        private static Vector2 ScreenPoint(GameObject go)
+        {
+            Vector3 world = go.transform.position;
+            if (go.GetComponentInParent<Canvas>() != null)
+            {
+                return new Vector2(world.x, world.y);
+            }
+            Vector3 screen = Camera.main.WorldToScreenPoint(world);
+            return new Vector2(screen.x, screen.y);
+        }
+
+        private void WithComponent<T>(string name, string what, Action<T> act) where T : Component
+        {
+            GameObject target = Find(name, go => go.GetComponent<T>() != null);
+            if (target == null)
+            {
+                output("no " + what + " " + name);
+                return;
+            }
+            act(target.GetComponent<T>());
+        }
+
+        /// <summary>
+        /// The first live active object whose path ends with the name (a path or a single name),
+        /// preferring one that passes the filter.
+        /// </summary>
+        public static GameObject Find(string name, Func<GameObject, bool> prefer = null)
+        {
+            if (name == null)
+            {
+                return null;
+            }
+            List<GameObject> matches = Engine.Roots()
+                .SelectMany(root => Walk(root.transform))
+                .Where(t => ("/" + PathOf(t)).EndsWith("/" + name, StringComparison.OrdinalIgnoreCase))
+                .Select(t => t.gameObject).ToList();
+            return matches.FirstOrDefault(go => prefer == null || prefer(go)) ?? matches.FirstOrDefault();
+        }
+
+        private static IEnumerable<Transform> Walk(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy)
+            {
+                yield break;
+            }
+            yield return t;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                foreach (Transform child in Walk(t.GetChild(i)))
+                {
+                    yield return child;
+                }
+            }
+        }
+
+        public static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        private static string Describe(GameObject go)
+        {
+            StringBuilder seen = new StringBuilder();
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            {
+                seen.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            }
+            Button button = go.GetComponent<Button>();
+            if (button != null)
+            {
+                seen.Append(button.interactable ? " [button]" : " [button, cannot tap]");
+            }
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null)
+            {
+                seen.Append(" sprite=").Append(image.sprite.name);
+            }
+            if (image != null && image.enabled && image.fillAmount < 1f)
+            {
+                seen.Append(" fill=").Append(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            }
+            if (go.name == "ProgressBar")
+            {
+                seen.Append(" width=").Append(((RectTransform)go.transform).sizeDelta.x.ToString("0", CultureInfo.InvariantCulture));
+            }
+            InputField input = go.GetComponent<InputField>();
+            if (input != null)
+            {
+                seen.Append(" input=\"").Append(input.text).Append('"');
+            }
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle != null)
+            {
+                seen.Append(toggle.isOn ? " [on]" : " [off]");
+            }
+            Dropdown dropdown = go.GetComponent<Dropdown>();
+            if (dropdown != null && dropdown.options.Count > 0)
+            {
+                seen.Append(" choice=").Append(dropdown.options[dropdown.value].text);
+            }
+            return seen.ToString();
+        }
+    }
+}

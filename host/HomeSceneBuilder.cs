@@ -1,0 +1,368 @@
+using System;
+using System.Collections.Generic;
+using LorleRo;
+using Textures.UI.popup.DailyReward;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The Home scene as the editor would hold it: the managers, the scenery, the board, the top
+    /// banner, the bottom tabs, the boosters, the bird, the x2 badge, the box, the daily calendar,
+    /// the tutorial and the test tools, with the references that tie them.
+    /// </summary>
+    public static class HomeSceneBuilder
+    {
+        public static void Build()
+        {
+            GameObject managers = Wire.Child(null, "Managers");
+            Wire.Child<ObjectPoolManager>(managers, "ObjectPoolManager");
+            WirePools(managers);
+            foreach (Type type in new[]
+            {
+                typeof(GameController), typeof(Bootstrap), typeof(PowerUpManager), typeof(PlantManager), typeof(Excute),
+                typeof(ThemeController), typeof(BoosterSoundListener), typeof(MyFacebook), typeof(MyFirebase),
+                typeof(PurchaserManager), typeof(AdsGameManager), typeof(LocalNotificationController),
+                typeof(TutorialCheckHomeScene), typeof(ReloadSceneOnKeyDown), typeof(TestNextDayForReward),
+                typeof(FlyAnimManager), typeof(DailyRewardController)
+            })
+            {
+                Wire.Child(managers, type.Name).AddComponent(type);
+            }
+
+            GameObject scenery = Wire.Child<Canvas>(null, "Scenery").gameObject;
+            BackgroundController background = Wire.Child<BackgroundController>(scenery, "Background");
+            Wire.Child<GradientController>(scenery, "Gradient");
+            for (int i = 0; i < 2; i++)
+            {
+                CloudItemMoved cloud = Wire.Child<CloudItemMoved>(scenery, "Cloud" + i);
+                Wire.Child<Image>(cloud.gameObject, "Image");
+            }
+
+            GameObject board = Wire.Child<Canvas>(null, "Board").gameObject;
+            ScrollRect scroll = Wire.Child<ScrollRect>(board, "BoardScroll");
+            RectTransform viewport = Wire.Child(scroll.gameObject, "Viewport").GetComponent<RectTransform>();
+            viewport.sizeDelta = new Vector2(1080, 1920);
+            RectTransform content = Wire.Child(viewport.gameObject, "Content").GetComponent<RectTransform>();
+            scroll.viewport = viewport;
+            scroll.content = content;
+            scroll.vertical = true;
+            scroll.horizontal = false;
+            BoardView boardView = scroll.gameObject.AddComponent<BoardView>();
+            Wire.Set(boardView, "scrollRect", scroll);
+            Wire.Set(boardView, "boardItemViewPrefab", Prefabs.BoardItemView);
+            BackGroundItem strips = Wire.Child<BackGroundItem>(scenery, "BackgroundStrips");
+            Wire.Set(strips, "scrollRect", scroll);
+            Wire.Set(strips, "childTransform", new[] { Wire.Child(strips.gameObject, "Strip0").GetComponent<RectTransform>(), Wire.Child(strips.gameObject, "Strip1").GetComponent<RectTransform>() });
+            Wire.Child<OptimizeManager>(managers, "OptimizeManager").gameObject.GetComponent<OptimizeManager>();
+            Wire.Set(managers.transform.Find("OptimizeManager").GetComponent<OptimizeManager>(), "boardObj", board);
+
+            GameObject ui = Wire.Child(null, "Home");
+            ui.AddComponent<Canvas>();
+            CanvasScaler scaler = ui.AddComponent<CanvasScaler>();
+            scaler.referenceResolution = new Vector2(1080, 1920);
+            Menu menu = ui.AddComponent<Menu>();
+            menu.canvasScaler = scaler;
+            GameObject banner = Wire.Child(ui, "TopBanner");
+            menu.coinFlyTargetObject = Wire.Child(banner, "Coin");
+            menu.coinFlyTargetText = Wire.Child<Text>(menu.coinFlyTargetObject, "CoinText");
+            Wire.Set(menu, "levelText", Wire.Child<Text>(banner, "LevelText"));
+            Wire.Set(menu, "oxigenBar", Wire.Child<Image>(banner, "OxigenBar"));
+            GameObject bannerButtons = Wire.Child(banner, "Buttons");
+            Wire.Set(menu, "topBannerButtons", bannerButtons);
+            Button(bannerButtons, "SettingsButton", "Settings", menu.OnSettingButtonClick);
+            Wire.Set(menu, "removeAdsButton", Button(bannerButtons, "RemoveAdsButton", "Remove ads", menu.OnRemoveAdsButtonClick).gameObject);
+            NotificationCenter notifications = Wire.Child<NotificationCenter>(ui, "NotificationCenter");
+            Wire.Child<FlyViewManager>(ui, "FlyViewManager");
+            foreach (Type type in new[] { typeof(CheckQuitGame), typeof(CheckShowPolicyPopup), typeof(RateController) })
+            {
+                Wire.Set(Wire.Child(managers, type.Name).AddComponent(type), "baseScene", menu);
+            }
+
+            BuildTabs(ui, notifications, out Tab tab, out List<PowerUpItemView> powerUpRows, out Button spinButton);
+            BuildBoosters(ui, powerUpRows, out PowerUpRemainer miracleRainRemainer, out PowerUpActivator miracleRainActivator);
+            Wire.Set(managers.GetComponentInChildren<DailyRewardController>(), "dailyRewardManager", BuildExtras(ui));
+            BuildTutorial(ui, tab, spinButton, miracleRainRemainer, miracleRainActivator, powerUpRows[0], menu);
+            BuildTestTools(ui, managers);
+
+            GameObject popups = Wire.Child(ui, "Popups");
+            Wire.Set(menu, "popupCanvas", popups.transform);
+            Wire.Set(menu, "fadePanel", Wire.Child<Image>(popups, "FadePanel", false));
+            ControlLoadingVideo loadingVideo = Wire.Child<ControlLoadingVideo>(ui, "ControlLoadingVideo");
+            Wire.Set(loadingVideo, "loadingPanel", Wire.Child(loadingVideo.gameObject, "LoadingVideoPanel", false));
+
+            foreach (GameObject root in new[] { managers, scenery, board, ui })
+            {
+                Placeholders.Fill(root);
+            }
+        }
+
+        private static void WirePools(GameObject managers)
+        {
+            ObjectPoolManager pools = managers.GetComponentInChildren<ObjectPoolManager>();
+            pools.bugPrefab = Prefabs.Bug;
+            pools.oxigenPrefab = Prefabs.Oxigen;
+            pools.bubblePrefab = Prefabs.Bubble;
+            pools.particleUpgradeTreePrefab = Prefabs.ParticleUpgradeTree;
+            pools.particleEvolveTreePrefab = Prefabs.ParticleEvolveTree;
+            pools.particlePlantTreePrefab = Prefabs.ParticlePlantTree;
+            pools.fxTapPrefab = Prefabs.FxTap;
+            pools.birdFlyBoxPrefab = Prefabs.BirdFlyBox;
+            foreach (string name in new[] { "Bug", "Oxigen", "OxigenTutorial", "Bubble", "BubbleTutorial", "ParticleUpgradeTree", "ParticleEvolveTree", "ParticlePlantTree", "FxTap", "FxTapTutorial", "BirdFly" })
+            {
+                Wire.Child<Pool>(pools.gameObject, name);
+            }
+        }
+
+        private static void BuildTabs(GameObject ui, NotificationCenter notifications, out Tab tab, out List<PowerUpItemView> powerUpRows, out Button spinButton)
+        {
+            tab = Wire.Child<Tab>(ui, "Tab");
+            RectTransform container = Wire.Child(tab.gameObject, "Container").GetComponent<RectTransform>();
+            Wire.Set(tab, "containerRect", container);
+            Wire.Set(tab, "closeButton", Button(container.gameObject, "CloseTabButton", "Close", tab.OnCloseButtonClick).gameObject);
+            GameObject buttons = Wire.Child(tab.gameObject, "TabButtons");
+            List<TabButtonClick> tabButtons = new List<TabButtonClick>();
+            string[] names = { "tree", "powerUp", "spin", "specialTree" };
+            Tab.TabState[] states = { Tab.TabState.Tree, Tab.TabState.PowerUp, Tab.TabState.Spin, Tab.TabState.SpecialTree };
+            string[] badges = { "treeNotification", "powerupNotification", "spinNotification", "specialTreeNotification" };
+            GameObject[] tabObjects = new GameObject[4];
+            for (int i = 0; i < 4; i++)
+            {
+                string title = char.ToUpperInvariant(names[i][0]) + names[i].Substring(1);
+                TabButtonClick tabButton = Wire.Child<TabButtonClick>(buttons, title + "TabButton");
+                Button button = tabButton.gameObject.AddComponent<Button>();
+                Wire.Child<Text>(tabButton.gameObject, "Label").text = title;
+                button.onClick.AddListener(tabButton.OnClick);
+                Wire.Set(tabButton, "image", tabButton.gameObject.AddComponent<Image>());
+                Wire.Set(tabButton, "tab", tab);
+                Wire.Set(tabButton, "button", button);
+                tabButton.state = states[i];
+                Wire.Set(tab, names[i] + "Button", tabButton);
+                tabButtons.Add(tabButton);
+                Wire.Set(notifications, badges[i], Wire.Child(tabButton.gameObject, "Badge", false));
+                tabObjects[i] = Wire.Child(container.gameObject, title + "TabContent", false);
+                Wire.Set(tab, names[i] + "TabObj", tabObjects[i]);
+            }
+            Wire.Set(tab, "tabButtons", tabButtons);
+
+            TreeViewManager trees = tabObjects[0].AddComponent<TreeViewManager>();
+            Wire.Set(trees, "treeViewPrefab", Prefabs.TreeRow);
+            Wire.Set(trees, "scrollRect", List(tabObjects[0]));
+
+            PowerUpViewManager powerUps = tabObjects[1].AddComponent<PowerUpViewManager>();
+            ScrollRect powerUpList = List(tabObjects[1]);
+            powerUpRows = new List<PowerUpItemView>();
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject row = UnityEngine.Object.Instantiate(Prefabs.PowerUpRow.gameObject, powerUpList.content);
+                row.name = "PowerUpRow" + i;
+                powerUpRows.Add(row.GetComponent<PowerUpItemView>());
+            }
+            Wire.Set(powerUps, "powerUpViewPrefab", Prefabs.PowerUpRow.gameObject);
+            Wire.Set(powerUps, "listPowerupViews", powerUpRows);
+            PowerUpVideo video = Wire.Child<PowerUpVideo>(tabObjects[1], "PowerUpVideo");
+            Wire.Set(powerUps, "watchVideoButton", Button(video.gameObject, "WatchVideoButton", "Reload boosters", video.OnWatchVideoClick));
+
+            SpinManager spin = tabObjects[2].AddComponent<SpinManager>();
+            GameObject wheel = Wire.Child(tabObjects[2], "Wheel");
+            Wire.Set(spin, "wheel", wheel.transform);
+            Image[] icons = new Image[SpinData.Instance.SpinItem.Count];
+            for (int i = 0; i < icons.Length; i++)
+            {
+                icons[i] = Wire.Child<Image>(wheel, "Slot" + i);
+            }
+            Wire.Set(spin, "slotIcons", icons);
+            spinButton = Button(tabObjects[2], "SpinButton", "Spin", spin.OnSpinButtonClick);
+            Wire.Set(spin, "freeSpinObj", Wire.Child<Text>(spinButton.gameObject, "Free").gameObject);
+            Wire.Set(spin, "videoSpinObj", Wire.Child<Text>(spinButton.gameObject, "Video").gameObject);
+            spin.GetComponentsInChildren<Text>(true)[0].text = "Free spin";
+            spin.GetComponentsInChildren<Text>(true)[1].text = "Spin by video";
+
+            SpecialTreeViewManager special = tabObjects[3].AddComponent<SpecialTreeViewManager>();
+            ScrollRect specialList = List(tabObjects[3]);
+            Wire.Set(special, "specialTreeViewPrefab", Prefabs.SpecialTreeRow);
+            Wire.Set(special, "scrollRect", specialList);
+            Wire.Set(special, "content", specialList.content);
+        }
+
+        private static void BuildBoosters(GameObject ui, List<PowerUpItemView> rows, out PowerUpRemainer miracleRain, out PowerUpActivator miracleRainActivator)
+        {
+            GameObject boosters = Wire.Child(ui, "Boosters");
+            PowerUpActivatorManager activators = Wire.Child<PowerUpActivatorManager>(ui, "Activators");
+            List<PowerUpRemainer> remainers = new List<PowerUpRemainer>();
+            List<PowerUpActivator> activatorList = new List<PowerUpActivator>();
+            List<PowerupParticle> particles = new List<PowerupParticle>();
+            miracleRain = null;
+            miracleRainActivator = null;
+            foreach (PowerUpType type in new[] { PowerUpType.MiracleRain, PowerUpType.AntiBug, PowerUpType.BeLikeBee })
+            {
+                PowerUpRemainer remainer = Wire.Child<PowerUpRemainer>(boosters, type + "Button");
+                remainer.type = type;
+                Button button = remainer.gameObject.AddComponent<Button>();
+                button.onClick.AddListener(remainer.Use);
+                Wire.Set(remainer, "thisButton", button);
+                Wire.Set(remainer, "icon", remainer.gameObject.AddComponent<Image>());
+                remainers.Add(remainer);
+                PowerUpActivator activator = Wire.Child<PowerUpActivator>(activators.gameObject, type + "Activator");
+                activator.type = type;
+                activatorList.Add(activator);
+                PowerupParticle particle = type == PowerUpType.MiracleRain ? Wire.Child<MiracleRainParticle>(boosters, type + "Particle")
+                    : type == PowerUpType.AntiBug ? Wire.Child<AntibugParticle>(boosters, type + "Particle")
+                    : (PowerupParticle)Wire.Child<BeLikeBeeParticle>(boosters, type + "Particle");
+                Wire.Set(particle, "powerUpType", type);
+                particles.Add(particle);
+                if (type == PowerUpType.MiracleRain)
+                {
+                    miracleRain = remainer;
+                    miracleRainActivator = activator;
+                }
+            }
+            Wire.Set(activators, "powerupActivators", activatorList);
+            PowerUpViewManager view = ui.GetComponentInChildren<PowerUpViewManager>(true);
+            Wire.Set(view, "powerUpRemainer", remainers);
+            Wire.Set(view, "powerUpParticle", particles);
+        }
+
+        private static DailyRewardManager BuildExtras(GameObject ui)
+        {
+            BirdFlyManager bird = Wire.Child<BirdFlyManager>(ui, "BirdFly");
+            RectTransform birdChild = Wire.Child(bird.gameObject, "Bird").GetComponent<RectTransform>();
+            Wire.Set(bird, "birdChildRect", birdChild);
+            Wire.Child<Image>(birdChild.gameObject, "BirdImage");
+            birdChild.gameObject.AddComponent<Button>().onClick.AddListener(bird.OnChildButtonClick);
+            Wire.Set(bird, "birdSkeleton", birdChild.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>());
+
+            X2BoosterManager x2 = Wire.Child<X2BoosterManager>(ui, "X2Booster");
+            RectTransform badge = Wire.Child(x2.gameObject, "X2Badge").GetComponent<RectTransform>();
+            Wire.Set(x2, "imageRect", badge);
+            badge.gameObject.AddComponent<Image>();
+            badge.gameObject.AddComponent<Button>().onClick.AddListener(x2.OnX2BoosterButtonClick);
+            Wire.Set(x2, "timeText", Wire.Child<Text>(badge.gameObject, "TimeText"));
+
+            BoxTreeButton box = Wire.Child<BoxTreeButton>(ui, "BoxTreeButton");
+            box.gameObject.AddComponent<Image>();
+            box.gameObject.AddComponent<Button>().onClick.AddListener(box.OnBoxTreeButtonClick);
+            BoxTreeUIManager boxList = Wire.Child<BoxTreeUIManager>(ui, "BoxTreeList");
+            Wire.Set(boxList, "boxTreeItemPrefab", Prefabs.BoxTreeRow);
+            GameObject boxPanel = Wire.Child(boxList.gameObject, "BoxPanel", false);
+            Wire.Set(boxList, "panel", boxPanel);
+            Wire.Set(boxList, "closeButton", Button(boxPanel, "CloseBoxButton", "Close", null));
+            Wire.Set(boxList, "content", List(boxPanel).content);
+
+            PlantTreeMover mover = Wire.Child<PlantTreeMover>(ui, "PlantTreeMover");
+            Wire.Set(mover, "moverButton", Button(mover.gameObject, "MoverButton", "Move trees", null));
+            Wire.Child<LongPress>(ui, "LongPress");
+
+            DailyRewardManager daily = Wire.Child<DailyRewardManager>(ui, "DailyReward", false);
+            GameObject grid = Wire.Child(daily.gameObject, "Grid");
+            for (int i = 0; i < 14; i++)
+            {
+                GameObject cell = UnityEngine.Object.Instantiate(i % 7 == 6 ? Prefabs.ItemDailyBonus : Prefabs.ItemDaily, grid.transform);
+                cell.name = "Day" + (i + 1);
+                cell.GetComponent<ItemDaily>().indexDay = i;
+            }
+            Wire.Set(daily, "grid", grid);
+            daily.btnClaim = Button(daily.gameObject, "ClaimButton", "Claim", null).gameObject;
+            daily.btnClaimX2 = Button(daily.gameObject, "ClaimX2Button", "Claim x2", null).gameObject;
+            Wire.Set(daily, "DoTweenAnimation", daily.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>());
+            return daily;
+        }
+
+        private static void BuildTutorial(GameObject ui, Tab tab, Button spinButton, PowerUpRemainer miracleRain, PowerUpActivator miracleRainActivator, PowerUpItemView miracleRainRow, Menu menu)
+        {
+            TutorialManager manager = Wire.Child<TutorialManager>(ui, "Tutorial");
+            GameObject group = Wire.Child(manager.gameObject, "TutorialGroup");
+            Wire.Set(manager, "tutorialGroup", group);
+            RectTransform TabButton(string name) => (RectTransform)((TabButtonClick)Wire.Get(tab, name)).transform;
+            var steps = new List<TutorialStep>
+            {
+                Step<TapToContinueTutorialStep>(group, TutorialType.TapToContinue),
+                Step<TapToOpenPlantMenuTutorialStep>(group, TutorialType.TapToOpenPlantMenu, ("plantButtonTrans", TabButton("treeButton"))),
+                Step<TapHereToPlantTutorialStep>(group, TutorialType.TapHereToPlant),
+                Step<TapToSelectSlotToPlantTutorialStep>(group, TutorialType.TapToSelectSlotToPlant),
+                Step<TapToGetMoreTokenTutorialStep>(group, TutorialType.TapToGetMoreTokens),
+                Step<TapToContinueAfterGetmoreTokensTutorialStep>(group, TutorialType.TapToContinueAfterGetMoreTokens, ("topBannerCoinObj", menu.coinFlyTargetObject)),
+                Step<TapToOpenPlantMenuAfterGetMoreTokensTutorial>(group, TutorialType.TapToOpenPlantMenuAfterGetMoreTokens, ("plantButtonTrans", TabButton("treeButton"))),
+                Step<TapToUpgradeTreeTutorialStep>(group, TutorialType.TapToUpgradeTree),
+                Step<TapToUpgradeX10TreeTutorialStep>(group, TutorialType.TapToUpgradeX10Tree),
+                Step<BugTutorialStep>(group, TutorialType.BugTutorial),
+                Step<TapToOpenSpinMenuTutorialStep>(group, TutorialType.TapToOpenSpinMenu, ("spinButtonTrans", TabButton("spinButton"))),
+                Step<TapHereToSpinTutorialStep>(group, TutorialType.TapHereToSpin, ("spinButton", spinButton.transform)),
+                Step<TapToOpenSpecialPlantMenuTutorialStep>(group, TutorialType.TapToOpenSpecialPlantMenu, ("specialPlantButtonTrans", TabButton("specialTreeButton"))),
+                Step<SpecialPlantDescriptionTutorialStep>(group, TutorialType.SpecialPlantDescription),
+                Step<TapToOpenBoosterMenuTutorialStep>(group, TutorialType.TapToOpenBoosterMenu, ("boosterButtonTrans", TabButton("powerUpButton"))),
+                Step<TapToActiveBoosterTutorialStep>(group, TutorialType.TapToActiveBooster, ("miracleRainTrans", miracleRain.transform)),
+                Step<LookYourBoosterIsActiveTutorialStep>(group, TutorialType.LookYourBoosterIsActive, ("miracleRainActivator", miracleRainActivator.transform)),
+                Step<UpgradeBoosterTutorialStep>(group, TutorialType.UpgradeBooster, ("miraclaRainItem", miracleRainRow)),
+            };
+            Wire.Set(manager, "tutorialSteps", steps);
+            foreach (TutorialStep step in steps)
+            {
+                var completed = step.GetType().GetMethod("Completed");
+                if (completed != null && completed.DeclaringType == step.GetType() && step.GetComponentInChildren<Button>(true) == null)
+                {
+                    Button(step.gameObject, "ContinueButton", "Continue", (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), step, completed));
+                }
+            }
+        }
+
+        private static TutorialStep Step<T>(GameObject group, TutorialType type, params (string field, object value)[] links) where T : TutorialStep
+        {
+            T step = Wire.Child<T>(group, type.ToString(), false);
+            step.gameObject.AddComponent<Image>();
+            step.type = type;
+            foreach (var (field, value) in links)
+            {
+                Wire.Set(step, field, value);
+            }
+            return step;
+        }
+
+        private static void BuildTestTools(GameObject ui, GameObject managers)
+        {
+            GameObject tools = Wire.Child(ui, "TestTools");
+            TestMenu menu = Wire.Child<TestMenu>(tools, "TestMenu");
+            Button(menu.gameObject, "TestMenuButton", "Test", menu.OnClickTestMenu);
+            GameObject panel = Wire.Child(menu.gameObject, "TestMenuPanel", false);
+            Wire.Set(menu, "testMenuPanel", panel);
+            Wire.Set(menu, "testMenuButtonText", menu.transform.Find("TestMenuButton").GetComponentInChildren<Text>());
+            Wire.Set(menu, "coinInputField", Wire.Child<InputField>(panel, "CoinInput"));
+            Wire.Set(menu, "levelInputField", Wire.Child<InputField>(panel, "LevelInput"));
+            Wire.Set(menu, "fakeTimePlantToggle", Wire.Child<Toggle>(panel, "PlantTimeZeroToggle"));
+            Wire.Set(menu, "listSpecialTreeDropdown", Wire.Child<Dropdown>(panel, "SpecialTreeDropdown"));
+            Button(panel, "AddCoinButton", "Add coins", menu.OnClickAddCoinButton);
+            Button(panel, "SpendCoinButton", "Spend coins", menu.OnClickSpendCoinButton);
+            Button(panel, "SetLevelButton", "Set level", menu.OnClickAddLevelButton);
+            OptimizeManager optimize = managers.GetComponentInChildren<OptimizeManager>();
+            Button(panel, "ShowHideBoardButton", "Show/hide board", optimize.ShowHideBoard);
+            FetchData fetch = Wire.Child<FetchData>(panel, "FetchData");
+            Button(fetch.gameObject, "FetchDataButton", "Fetch remote config", fetch.OnClick);
+
+            TestControl control = Wire.Child<TestControl>(tools, "TestControl");
+            FPS fps = Wire.Child<FPS>(tools, "FPS", false);
+            Wire.Set(control, "fps", fps.gameObject);
+            Wire.Set(control, "srcDebug", Wire.Child(tools, "SRDebugger", false));
+        }
+
+        private static ScrollRect List(GameObject parent)
+        {
+            ScrollRect list = Wire.Child<ScrollRect>(parent, "List");
+            list.viewport = Wire.Child(list.gameObject, "Viewport").GetComponent<RectTransform>();
+            list.content = Wire.Child(list.viewport.gameObject, "Content").GetComponent<RectTransform>();
+            return list;
+        }
+
+        private static Button Button(GameObject parent, string name, string label, UnityAction onClick)
+        {
+            Button button = Wire.Child<Image>(parent, name).gameObject.AddComponent<Button>();
+            Wire.Child<Text>(button.gameObject, "Label").text = label;
+            if (onClick != null)
+            {
+                button.onClick.AddListener(onClick);
+            }
+            return button;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The Loading scene: the persistent loading overlay with its bar, the sound manager and the
+    /// config manager, which all stay across the load of Home.
+    /// </summary>
+    public static class LoadingSceneBuilder
+    {
+        public static void Build()
+        {
+            GameObject config = Wire.Child(null, "GameConfigManager");
+            config.AddComponent<GameConfigManager>();
+            GameObject sound = Wire.Child(null, "SoundManager");
+            sound.AddComponent<SoundManager>();
+            Placeholders.Fill(sound);
+
+            GameObject root = Wire.Child(null, "LoadingScene");
+            root.AddComponent<Canvas>();
+            LoadingScene loading = root.AddComponent<LoadingScene>();
+            GameObject group = Wire.Child(root, "LoadingGroup");
+            Wire.Child<Image>(group, "Background");
+            RectTransform container = Wire.Child<Image>(group, "ProgressContainer").rectTransform;
+            container.sizeDelta = new Vector2(800, 40);
+            RectTransform bar = Wire.Child<Image>(container.gameObject, "ProgressBar").rectTransform;
+            bar.sizeDelta = new Vector2(0, 40);
+            SkeletonGraphic anim = Wire.Child<SkeletonGraphic>(group, "LoadingAnim");
+            Wire.Set(loading, "loadingGroup", group);
+            Wire.Set(loading, "progressContainerTrans", container);
+            Wire.Set(loading, "progressImageTrans", bar);
+            Wire.Set(loading, "loadingAnim", anim);
+            Wire.Set(loading, "loadingAnimation", "loading");
+        }
+    }
+}

@@ -142,7 +142,7 @@ namespace Host
                 Wire.Set(tab, names[i] + "Button", tabButton);
                 tabButtons.Add(tabButton);
                 Wire.Set(notifications, badges[i], Wire.Child(tabButton.gameObject, "Badge", false));
-                tabObjects[i] = Wire.Child(container.gameObject, title + "TabContent", false);
+                tabObjects[i] = Wire.Child(container.gameObject, title + "TabContent");
                 Wire.Set(tab, names[i] + "TabObj", tabObjects[i]);
             }
             Wire.Set(tab, "tabButtons", tabButtons);
@@ -313,6 +313,8 @@ namespace Host
             T step = Wire.Child<T>(group, type.ToString(), false);
             step.gameObject.AddComponent<Image>();
             step.type = type;
+            // What the overlay tells the player: the step's name in words.
+            Wire.Child<Text>(step.gameObject, "Hint").text = System.Text.RegularExpressions.Regex.Replace(type.ToString(), "(?<=[a-z0-9])(?=[A-Z])", " ");
             foreach (var (field, value) in links)
             {
                 Wire.Set(step, field, value);

@@ -51,7 +51,15 @@ namespace Host
                 if (frameStart >= waitUntil && lines.TryDequeue(out line))
                 {
                     Console.WriteLine("> " + line);
-                    commands.Execute(line);
+                    try
+                    {
+                        commands.Execute(line);
+                    }
+                    catch (Exception e)
+                    {
+                        // As in Unity, an exception in a handler is logged and the game goes on.
+                        Console.Error.WriteLine("[exception] " + e);
+                    }
                     waitUntil = frameStart + commands.WaitSeconds;
                 }
                 else if (inputEnded && lines.IsEmpty && frameStart >= waitUntil)

@@ -32,7 +32,7 @@ namespace Host
                 Wire.Child(managers, type.Name).AddComponent(type);
             }
 
-            GameObject scenery = Wire.Child<Canvas>(null, "Scenery").gameObject;
+            GameObject scenery = Wire.Screen("Scenery");
             BackgroundController background = Wire.Child<BackgroundController>(scenery, "Background");
             Wire.Child<GradientController>(scenery, "Gradient");
             for (int i = 0; i < 2; i++)
@@ -41,7 +41,7 @@ namespace Host
                 Wire.Child<Image>(cloud.gameObject, "Image");
             }
 
-            GameObject board = Wire.Child<Canvas>(null, "Board").gameObject;
+            GameObject board = Wire.Screen("Board");
             ScrollRect scroll = Wire.Child<ScrollRect>(board, "BoardScroll");
             RectTransform viewport = Wire.Child(scroll.gameObject, "Viewport").GetComponent<RectTransform>();
             viewport.sizeDelta = new Vector2(1080, 1920);
@@ -59,8 +59,7 @@ namespace Host
             Wire.Child<OptimizeManager>(managers, "OptimizeManager").gameObject.GetComponent<OptimizeManager>();
             Wire.Set(managers.transform.Find("OptimizeManager").GetComponent<OptimizeManager>(), "boardObj", board);
 
-            GameObject ui = Wire.Child(null, "Home");
-            ui.AddComponent<Canvas>();
+            GameObject ui = Wire.Screen("Home");
             CanvasScaler scaler = ui.AddComponent<CanvasScaler>();
             scaler.referenceResolution = new Vector2(1080, 1920);
             Menu menu = ui.AddComponent<Menu>();

@@ -18,8 +18,7 @@ namespace Host
             sound.AddComponent<SoundManager>();
             Placeholders.Fill(sound);
 
-            GameObject root = Wire.Child(null, "LoadingScene");
-            root.AddComponent<Canvas>();
+            GameObject root = Wire.Screen("LoadingScene");
             LoadingScene loading = root.AddComponent<LoadingScene>();
             GameObject group = Wire.Child(root, "LoadingGroup");
             Wire.Child<Image>(group, "Background");

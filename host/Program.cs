@@ -44,7 +44,7 @@ namespace Host
             Commands commands = new Commands(Console.WriteLine);
             Stopwatch clock = Stopwatch.StartNew();
             double waitUntil = 0;
-            while (!commands.QuitRequested)
+            while (!commands.QuitRequested && !Engine.HasQuit)
             {
                 double frameStart = clock.Elapsed.TotalSeconds;
                 string line;
@@ -73,7 +73,10 @@ namespace Host
                     Thread.Sleep(TimeSpan.FromSeconds(left));
                 }
             }
-            Engine.Quit();
+            if (!Engine.HasQuit)
+            {
+                Engine.Quit();
+            }
             return 0;
         }
 

@@ -51,6 +51,12 @@ namespace Host
                 case "drag":
                     Drag(arg, words.Length > 2 ? words[2] : null);
                     break;
+                case "hold":
+                    Hold(arg);
+                    break;
+                case "release":
+                    Release();
+                    break;
                 case "key":
                     KeyCode key;
                     if (Enum.TryParse(arg, true, out key))
@@ -74,6 +80,14 @@ namespace Host
                 case "wait":
                     float seconds;
                     WaitSeconds = float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) ? seconds : 0;
+                    break;
+                case "where":
+                    GameObject placed = Find(arg);
+                    output(placed == null ? "nothing named " + arg : PathOf(placed.transform) + " at " + ScreenPoint(placed));
+                    break;
+                case "ads":
+                    // The ad networks have adverts to give ("ads fill") or none ("ads nofill").
+                    LorleRo.AdNetwork.NoFill = arg == "nofill";
                     break;
                 case "pause":
                     Engine.Pause(true);
@@ -159,10 +173,15 @@ namespace Host
                 output("nothing named " + (source == null ? name : targetName));
                 return;
             }
-            Vector2 from = ScreenPoint(source);
+            // A held finger (`hold`) drags on from where it is and stays down until `release`.
+            bool holding = source == held;
+            Vector2 from = holding ? heldData.position : ScreenPoint(source);
             Vector2 to = ScreenPoint(target);
-            PointerEventData data = new PointerEventData(null) { position = from, pressPosition = from };
-            Send<IPointerDownHandler>(source, h => h.OnPointerDown(data));
+            PointerEventData data = holding ? heldData : new PointerEventData(null) { position = from, pressPosition = from };
+            if (!holding)
+            {
+                Send<IPointerDownHandler>(source, h => h.OnPointerDown(data));
+            }
             Send<IBeginDragHandler>(source, h => h.OnBeginDrag(data));
             for (int step = 1; step <= 5; step++)
             {
@@ -171,8 +190,55 @@ namespace Host
                 data.position = next;
                 Send<IDragHandler>(source, h => h.OnDrag(data));
             }
-            Send<IEndDragHandler>(source, h => h.OnEndDrag(data));
-            Send<IPointerUpHandler>(source, h => h.OnPointerUp(data));
+            heldDragged = holding;
+            if (!holding)
+            {
+                Send<IEndDragHandler>(source, h => h.OnEndDrag(data));
+                Send<IPointerUpHandler>(source, h => h.OnPointerUp(data));
+            }
+        }
+
+        private GameObject held;
+        private PointerEventData heldData;
+        private bool heldDragged;
+
+        /// <summary>
+        /// A finger put down on the object and kept there (a long press) until `release`.
+        /// </summary>
+        private void Hold(string name)
+        {
+            held = Find(name);
+            heldDragged = false;
+            if (held == null)
+            {
+                output("nothing named " + name);
+                return;
+            }
+            Vector2 at = ScreenPoint(held);
+            heldData = new PointerEventData(null) { position = at, pressPosition = at };
+            Send<IPointerDownHandler>(held, h => h.OnPointerDown(heldData));
+        }
+
+        /// <summary>
+        /// The held finger lifts: the end of its drag, or else a click, as in Unity.
+        /// </summary>
+        private void Release()
+        {
+            if (held == null)
+            {
+                output("nothing held");
+                return;
+            }
+            if (heldDragged)
+            {
+                Send<IEndDragHandler>(held, h => h.OnEndDrag(heldData));
+            }
+            Send<IPointerUpHandler>(held, h => h.OnPointerUp(heldData));
+            if (!heldDragged)
+            {
+                Send<IPointerClickHandler>(held, h => h.OnPointerClick(heldData));
+            }
+            held = null;
         }
 
         private void Pointer<T>(GameObject target, Action<T, PointerEventData> call) where T : class
@@ -287,6 +353,31 @@ namespace Host
             if (go.name == "ProgressBar")
             {
                 seen.Append(" width=").Append(((RectTransform)go.transform).sizeDelta.x.ToString("0", CultureInfo.InvariantCulture));
+            }
+            Spine.Unity.SkeletonGraphic skeleton = go.GetComponent<Spine.Unity.SkeletonGraphic>();
+            if (skeleton != null && skeleton.enabled)
+            {
+                // A Spine figure (a tree, a bug, the bird): its art and what it plays.
+                if (skeleton.skeletonDataAsset != null)
+                {
+                    seen.Append(" skeleton=").Append(skeleton.skeletonDataAsset.name);
+                }
+                Spine.TrackEntry playing = skeleton.AnimationState.GetCurrent(0);
+                if (playing != null)
+                {
+                    seen.Append(" anim=").Append(playing);
+                }
+            }
+            ParticleSystem particles = go.GetComponent<ParticleSystem>();
+            if (particles != null && particles.isPlaying)
+            {
+                seen.Append(" [particles]");
+            }
+            if (go.GetComponent<CloudItemMoved>() != null || go.transform.parent?.GetComponent<BackGroundItem>() != null)
+            {
+                // The scenery only moves: where it sits is what a person sees of it.
+                Vector3 at = go.transform.localPosition;
+                seen.Append(" at=").Append(at.x.ToString("0", CultureInfo.InvariantCulture)).Append(',').Append(at.y.ToString("0", CultureInfo.InvariantCulture));
             }
             InputField input = go.GetComponent<InputField>();
             if (input != null)

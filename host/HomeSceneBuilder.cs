@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LorleRo;
 using Textures.UI.popup.DailyReward;
 using UnityEngine;
@@ -15,6 +16,10 @@ namespace Host
     /// </summary>
     public static class HomeSceneBuilder
     {
+        /// <summary>TestControl's isTestAll and isLog, as the start's options set them.</summary>
+        public static bool TestMode;
+        public static bool Log = true;
+
         public static void Build()
         {
             GameObject managers = Wire.Child(null, "Managers");
@@ -25,7 +30,7 @@ namespace Host
                 typeof(GameController), typeof(Bootstrap), typeof(PowerUpManager), typeof(PlantManager), typeof(Excute),
                 typeof(ThemeController), typeof(BoosterSoundListener), typeof(MyFacebook), typeof(MyFirebase),
                 typeof(PurchaserManager), typeof(AdsGameManager), typeof(LocalNotificationController),
-                typeof(TutorialCheckHomeScene), typeof(ReloadSceneOnKeyDown), typeof(TestNextDayForReward),
+                typeof(ReloadSceneOnKeyDown), typeof(TestNextDayForReward),
                 typeof(FlyAnimManager), typeof(DailyRewardController)
             })
             {
@@ -38,7 +43,10 @@ namespace Host
             for (int i = 0; i < 2; i++)
             {
                 CloudItemMoved cloud = Wire.Child<CloudItemMoved>(scenery, "Cloud" + i);
-                Wire.Child<Image>(cloud.gameObject, "Image");
+                // Each cloud drifts across the upper sky at its own speed, as the editor places it.
+                cloud.transform.localPosition = new Vector3(0, 700 - 250 * i, 0);
+                Wire.Set(Wire.Set(Wire.Set(cloud, "xMin", -400f), "xMax", 400f), "moveSpeed", 40f + 30f * i);
+                Wire.Child<Image>(cloud.gameObject, "Image").sprite = new Sprite { name = "cloud" };
             }
 
             GameObject board = Wire.Screen("Board");
@@ -55,7 +63,14 @@ namespace Host
             Wire.Set(boardView, "boardItemViewPrefab", Prefabs.BoardItemView);
             BackGroundItem strips = Wire.Child<BackGroundItem>(scenery, "BackgroundStrips");
             Wire.Set(strips, "scrollRect", scroll);
-            Wire.Set(strips, "childTransform", new[] { Wire.Child(strips.gameObject, "Strip0").GetComponent<RectTransform>(), Wire.Child(strips.gameObject, "Strip1").GetComponent<RectTransform>() });
+            // Three strips, bottom to top, one backgroundSize apart, moving at a third of the board's scroll.
+            Wire.Set(Wire.Set(strips, "backgroundSize", 1000f), "offsetMoved", 0.3f);
+            for (int i = 0; i < 3; i++)
+            {
+                Image strip = Wire.Child<Image>(strips.gameObject, "Strip" + i);
+                strip.sprite = new Sprite { name = "backgroundStrip" };
+                strip.rectTransform.anchoredPosition = new Vector2(0, 1000 * i);
+            }
             Wire.Child<OptimizeManager>(managers, "OptimizeManager").gameObject.GetComponent<OptimizeManager>();
             Wire.Set(managers.transform.Find("OptimizeManager").GetComponent<OptimizeManager>(), "boardObj", board);
 
@@ -91,11 +106,38 @@ namespace Host
             Wire.Set(menu, "fadePanel", Wire.Child<Image>(popups, "FadePanel", false));
             ControlLoadingVideo loadingVideo = Wire.Child<ControlLoadingVideo>(ui, "ControlLoadingVideo");
             Wire.Set(loadingVideo, "loadingPanel", Wire.Child(loadingVideo.gameObject, "LoadingVideoPanel", false));
+            WireSettingsAdsNotifications(managers, background, loadingVideo);
 
             foreach (GameObject root in new[] { managers, scenery, board, ui })
             {
                 Placeholders.Fill(root);
             }
+        }
+
+        /// <summary>
+        /// The day and night scenery, the interstitial spacing, the loading panel's words and the
+        /// notifications' texts, as the editor holds them.
+        /// </summary>
+        private static void WireSettingsAdsNotifications(GameObject managers, BackgroundController background, ControlLoadingVideo loadingVideo)
+        {
+            foreach (string theme in new[] { "day", "night" })
+            {
+                Image image = Wire.Child<Image>(background.gameObject, theme + "Object");
+                image.sprite = new Sprite { name = theme + "Background" };
+                Wire.Set(background, theme + "Object", image.gameObject);
+            }
+            managers.GetComponentInChildren<AdsGameManager>().autoCountDelayShowInterstitial = true;
+            Wire.Child<Text>(((GameObject)Wire.Get(loadingVideo, "loadingPanel")), "Text").text = "Loading video...";
+
+            LocalNotificationController notifications = managers.GetComponentInChildren<LocalNotificationController>();
+            NotificationData Data(string title, string message) => new NotificationData { title = title, message = message };
+            Wire.Set(notifications, "notificationDatas", new[] { Data("Your garden misses you", "Come back and breathe the fresh air of your trees."), Data("Your trees have grown", "Come and collect what they made.") });
+            Wire.Set(notifications, "bugNotificationDatas", new[] { Data("Bugs on your trees!", "A bug is eating your income: tap it away.") });
+            Wire.Set(notifications, "miracleRainNotificationData", Data("Miracle Rain is ready", "Make it rain on your garden again."));
+            Wire.Set(notifications, "antiBugNotificationData", Data("Anti Bug is ready", "Keep the bugs away from your trees."));
+            Wire.Set(notifications, "beLikeBeeNotificationData", Data("Be Like Bee is ready", "Let the bees boost your garden."));
+            Wire.Set(notifications, "spinReadyNotificationData", Data("Free spin", "Your free spin is ready!"));
+            Wire.Set(notifications, "quitGameNotificationData", Data("Your garden keeps growing", "Come back to collect your coins."));
         }
 
         private static void WirePools(GameObject managers)
@@ -111,7 +153,9 @@ namespace Host
             pools.birdFlyBoxPrefab = Prefabs.BirdFlyBox;
             foreach (string name in new[] { "Bug", "Oxigen", "OxigenTutorial", "Bubble", "BubbleTutorial", "ParticleUpgradeTree", "ParticleEvolveTree", "ParticlePlantTree", "FxTap", "FxTapTutorial", "BirdFly" })
             {
-                Wire.Child<Pool>(pools.gameObject, name);
+                // Each pool hands out the prefab named as it (the tutorial pools share theirs).
+                GameObject prefab = new[] { pools.bugPrefab, pools.oxigenPrefab, pools.bubblePrefab, pools.particleUpgradeTreePrefab, pools.particleEvolveTreePrefab, pools.particlePlantTreePrefab, pools.fxTapPrefab, pools.birdFlyBoxPrefab }.First(p => name.StartsWith(p.name) || p.name.StartsWith(name));
+                Wire.Child<Pool>(pools.gameObject, name)._PoolOptions.Add(new PoolOptions { prefab = prefab });
             }
         }
 
@@ -252,7 +296,16 @@ namespace Host
 
             PlantTreeMover mover = Wire.Child<PlantTreeMover>(ui, "PlantTreeMover");
             Wire.Set(mover, "moverButton", Button(mover.gameObject, "MoverButton", "Move trees", null));
-            Wire.Child<LongPress>(ui, "LongPress");
+            Text moverMode = Wire.Child<Text>(mover.gameObject, "MoverMode");
+            moverMode.text = "Drag a tree to another place, or onto the box";
+            Wire.Set(mover, "moverModeObj", moverMode.gameObject);
+            LongPress longPress = Wire.Child<LongPress>(ui, "LongPress");
+            GameObject card = Wire.Child(longPress.gameObject, "TreeCard");
+            Wire.Set(longPress, "panel", card);
+            foreach (string field in new[] { "nameText", "levelText", "dpsText" })
+            {
+                Wire.Set(longPress, field, Wire.Child<Text>(card, field));
+            }
 
             DailyRewardManager daily = Wire.Child<DailyRewardManager>(ui, "DailyReward", false);
             GameObject grid = Wire.Child(daily.gameObject, "Grid");
@@ -331,8 +384,12 @@ namespace Host
             Wire.Set(menu, "testMenuButtonText", menu.transform.Find("TestMenuButton").GetComponentInChildren<Text>());
             Wire.Set(menu, "coinInputField", Wire.Child<InputField>(panel, "CoinInput"));
             Wire.Set(menu, "levelInputField", Wire.Child<InputField>(panel, "LevelInput"));
-            Wire.Set(menu, "fakeTimePlantToggle", Wire.Child<Toggle>(panel, "PlantTimeZeroToggle"));
+            Toggle plantTimeZero = Wire.Child<Toggle>(panel, "PlantTimeZeroToggle");
+            plantTimeZero.onValueChanged.AddListener(on => menu.OnFakeTimePlantToggleChanged());
+            Wire.Set(menu, "fakeTimePlantToggle", plantTimeZero);
             Wire.Set(menu, "listSpecialTreeDropdown", Wire.Child<Dropdown>(panel, "SpecialTreeDropdown"));
+            Button(panel, "UnlockSpecialTreeButton", "Unlock special tree", menu.UnlockSpecialTree);
+            Button(panel, "UnlockAllSpecialTreesButton", "Unlock all special trees", menu.UnlockAllTreeSpecial);
             Button(panel, "AddCoinButton", "Add coins", menu.OnClickAddCoinButton);
             Button(panel, "SpendCoinButton", "Spend coins", menu.OnClickSpendCoinButton);
             Button(panel, "SetLevelButton", "Set level", menu.OnClickAddLevelButton);
@@ -342,9 +399,11 @@ namespace Host
             Button(fetch.gameObject, "FetchDataButton", "Fetch remote config", fetch.OnClick);
 
             TestControl control = Wire.Child<TestControl>(tools, "TestControl");
-            FPS fps = Wire.Child<FPS>(tools, "FPS", false);
+            control.isTestAll = TestMode;
+            control.isLog = Log;
+            FPS fps = Wire.Child<Text>(tools, "FPS", false).gameObject.AddComponent<FPS>();
             Wire.Set(control, "fps", fps.gameObject);
-            Wire.Set(control, "srcDebug", Wire.Child(tools, "SRDebugger", false));
+            Wire.Set(control, "srcDebug", Wire.Child<Text>(tools, "SRDebugger", false).gameObject.AddComponent<SRDebugger.UI.ConsoleView>().gameObject);
         }
 
         private static ScrollRect List(GameObject parent)

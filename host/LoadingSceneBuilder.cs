@@ -14,8 +14,18 @@ namespace Host
         {
             GameObject config = Wire.Child(null, "GameConfigManager");
             config.AddComponent<GameConfigManager>();
+            // Before Home wakes: a start whose tutorial is not done clears the saved game, so Home
+            // loads fresh and the tutorial begins again.
+            Wire.Child<TutorialCheckHomeScene>(null, "TutorialCheckHomeScene");
             GameObject sound = Wire.Child(null, "SoundManager");
-            sound.AddComponent<SoundManager>();
+            SoundManager soundManager = sound.AddComponent<SoundManager>();
+            // The music and the booster and bird sounds loop, as their sources are set in the editor.
+            foreach (string field in new[] { "backGroundSound", "boosterAudioSource", "birdLoopAudioSource" })
+            {
+                AudioSource source = Wire.Child<AudioSource>(sound, field);
+                source.loop = true;
+                Wire.Set(soundManager, field, source);
+            }
             Placeholders.Fill(sound);
 
             GameObject root = Wire.Screen("LoadingScene");

@@ -132,7 +132,11 @@ namespace Host
             Bug = bug.gameObject;
 
             Oxigen = Root<OxigenView>("Oxigen", 200, 60).gameObject;
-            Bubble = Root<BubbleView>("Bubble", 40, 40).gameObject;
+            BubbleView bubble = Root<BubbleView>("Bubble", 40, 40);
+            Image bubbleImage = Child<Image>(bubble.gameObject, "image");
+            bubbleImage.sprite = new Sprite { name = "bubble" };
+            Set(bubble, "image", bubbleImage);
+            Bubble = bubble.gameObject;
             ParticleEvolveTree = Root<ParticleEvolveTree>("ParticleEvolveTree", 300, 300).gameObject;
             ParticlePlantTree = Root<ParticlePlantTree>("ParticlePlantTree", 300, 300).gameObject;
             FxTap = Root<FxTap>("FxTap", 100, 100).gameObject;
@@ -230,8 +234,10 @@ namespace Host
                 BoardItemSlotView slot = Child<BoardItemSlotView>(root, "Slot" + i);
                 slot.gameObject.AddComponent<Image>();
                 slot.GetComponent<RectTransform>().anchoredPosition = new Vector2(-330 + 330 * i, -60);
-                Set(slot, "plantHereImage", Child<Image>(slot.gameObject, "plantHereImage"));
-                Set(slot, "plantButton", Btn(slot, "PlantHereButton", "Plant here", slot.OnPlantClick).gameObject);
+                // The "plant here" mark is the lit slot's button.
+                Button plantHere = Btn(slot, "PlantHereButton", "Plant here", slot.OnPlantClick);
+                Set(slot, "plantHereImage", plantHere.GetComponent<Image>());
+                Set(slot, "plantButton", plantHere.gameObject);
 
                 PlantTreeView tree = Child<PlantTreeView>(slot.gameObject, "PlantTreeView");
                 tree.transform.SetAsFirstSibling();

@@ -26,6 +26,10 @@ namespace Host
                     data = args[i + 1];
                 }
             }
+            // TestControl's inspector values: --test is a test build (debug console and FPS shown),
+            // --no-log a build with the logs switched off.
+            HomeSceneBuilder.TestMode = Array.IndexOf(args, "--test") >= 0;
+            HomeSceneBuilder.Log = Array.IndexOf(args, "--no-log") < 0;
             Start(data);
 
             ConcurrentQueue<string> lines = new ConcurrentQueue<string>();

@@ -53,6 +53,15 @@ public class FPS : Singleton<FPS>
        
     }
 
+    private void OnApplicationPause(bool pause)
+    {
+        // The FPS measured since test mode started is shown when the app goes to the background.
+        if (pause)
+        {
+            EndCalculatorFps();
+        }
+    }
+
     public void EndCalculatorFps()
     {
         _isCalculator = false;

@@ -10,6 +10,7 @@ public class GradientController : MonoBehaviour
     void Start()
     {
         EventDispacher<int>.AddListener("Theme_Changed", OnChangedTheme);
+        OnChangedTheme(GameSetting.CurrentTheme);
     }
 
     private void OnDestroy()

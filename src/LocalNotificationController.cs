@@ -211,8 +211,8 @@ public class LocalNotificationController : MonoBehaviour
             {
                 // Random.Range on ints excludes the end, so the result lands in [start, end).
                 // Example: now 07:00 with a 3600 delay gives target 28800 < 32400, so the result
-                // is r − 25200.
-                return Random.Range(startTime, endTime) - currentTime;
+                // is r − 25200. A target past midnight keeps the day it falls on.
+                return (currentTime + delaySecond) / secondsPerDay * secondsPerDay + Random.Range(startTime, endTime) - currentTime;
             }
 
             if (ignoreWhenBiggerLastTime) return 0;
@@ -445,7 +445,8 @@ public class LocalNotificationController : MonoBehaviour
                 return;
             }
             delayTimeFreeSpin = GetDelayTime(delayTimeFreeSpin, true);
-            Notify(dataMin.id, delayTimeFreeSpin, dataMin.notificationData);
+            if (delayTimeFreeSpin != 0)
+                Notify(dataMin.id, delayTimeFreeSpin, dataMin.notificationData);
         }
 
         delayTimeFreeSpin += GameConfigManager.Instance.TimeDistanceToInvokeNotify;
@@ -549,6 +550,7 @@ public class LocalNotificationController : MonoBehaviour
         {
             return 0;
         }
+        Notify(QuitGameNotificationId, delayTime, quitGameNotificationData);
         return delayTime;
     }
 

@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// One kind of tree. Its upgrader holds the level of its newest planting (seed); older plantings
 /// stay at the top level. An ordinary tree unlocks by level (or by videos), a special tree by
-/// collecting its cards, a gift tree by a reward. Its look changes in equal level bands, one band
-/// per entry of its icon and skeleton lists.
+/// collecting its cards, a gift tree by a reward. Its look changes every ten levels, one band per
+/// entry of its icon and skeleton lists.
 /// </summary>
 [CreateAssetMenu(menuName = "Data/Tree", fileName = "Tree")]
 public class Tree : ScriptableObject
@@ -200,9 +200,12 @@ public class Tree : ScriptableObject
         return oxigenSpawnPosY[Band(level, oxigenSpawnPosY.Length)];
     }
 
+    /// <summary>
+    /// Ten levels a band, as the grown popup counts them: 1-9, 10-19 ... the last entry from there up.
+    /// </summary>
     private int Band(int level, int count)
     {
-        return Mathf.Clamp(level * count / (upgrader.maxLevel + 1), 0, count - 1);
+        return Mathf.Clamp(level / 10, 0, count - 1);
     }
 
     /// <summary>

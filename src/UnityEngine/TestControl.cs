@@ -22,6 +22,7 @@ public class TestControl : Singleton<TestControl>
             if (fps != null)
             {
                 fps.SetActive(true);
+                fps.GetComponent<FPS>().ResetCalculatorFps();
             }
         }
         else

@@ -106,6 +106,24 @@ public class BoardView : MonoBehaviour
             !TutorialManager.instance.TutorialShow &&
             !listPlantTreeViews.Exists(view => view.slot.PlantTree.bug))
             MoveToFloorItemForTutorial();
+
+        EventDispacher<string>.AddListener(EventName.On_Stop_Plant_Waitting, OnPlantGrown);
+    }
+
+    private void OnDestroy()
+    {
+        EventDispacher<string>.RemoveListener(EventName.On_Stop_Plant_Waitting, OnPlantGrown);
+    }
+
+    /// <summary>
+    /// A planting that has just grown starts its bug countdown.
+    /// </summary>
+    private void OnPlantGrown(string key)
+    {
+        var view = listPlantTreeViews.Find(item =>
+            item.slot.PlantTree.tree.Key == key && item.slot.PlantTree.seed == item.slot.PlantTree.tree.upgrader.seed);
+        if (view != null)
+            InvokeBug(view, false);
     }
 
     private void OnApplicationPause(bool pause)
@@ -273,13 +291,16 @@ public class BoardView : MonoBehaviour
             item.GetComponentInChildren<UIOptimizeHolder>().Refresh();
     }
 
-    private void InvokeBug(PlantTreeView view)
+    /// <summary>
+    /// A bug lands on the tree, or, with bug false, its bug countdown starts.
+    /// </summary>
+    private void InvokeBug(PlantTreeView view, bool bug = true)
     {
         EventDispacher<TreeBug>.Dispatch(EventName.On_Invoke_Bug, new TreeBug
         {
             key = view.slot.PlantTree.tree.Key,
             seed = view.slot.PlantTree.seed,
-            bug = true
+            bug = bug
         });
     }
 }

@@ -163,8 +163,10 @@ public class TreeViewItem : MonoBehaviour
             else
             {
                 bool canPlant = CanPlant(coin);
-                plantButtonScript.UpdateUI(canPlant ? PlantButton.PlantState.CanPlant : PlantButton.PlantState.EnoughLevel,
-                    tree.PlantCost);
+                // A free planting of a tree that has grown before is a new one.
+                var state = !canPlant ? PlantButton.PlantState.EnoughLevel
+                    : tree.Activated && tree.PlantCost == 0 ? PlantButton.PlantState.CanPlantNew : PlantButton.PlantState.CanPlant;
+                plantButtonScript.UpdateUI(state, tree.PlantCost);
                 plantButton.interactable = canPlant;
             }
         }

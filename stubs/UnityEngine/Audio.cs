@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AudioSource (Unity is not here): each sound played is a "[sound] clip" line on stderr.
+// Stand-in for UnityEngine.AudioSource (Unity is not here): each sound played is a "[sound] clip" line on stderr,
+// and a sound stopped while it plays is "[sound] stop clip".
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -20,7 +21,12 @@ namespace UnityEngine
             if (playing) Sound(clip);
         }
 
-        public void Stop() => playing = false;
+        /// <summary>A sound that plays stops: "[sound] stop clip".</summary>
+        public void Stop()
+        {
+            if (isPlaying && isActiveAndEnabled) System.Console.Error.WriteLine("[sound] stop " + clip.name);
+            playing = false;
+        }
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1)
         {
@@ -29,7 +35,8 @@ namespace UnityEngine
 
         private void Sound(AudioClip sound)
         {
-            if (!mute && volume > 0 && isActiveAndEnabled) System.Console.Error.WriteLine("[sound] " + sound.name);
+            // Heard even when it starts silent: a cross-fade raises the volume of the new clip.
+            if (!mute && isActiveAndEnabled) System.Console.Error.WriteLine("[sound] " + sound.name);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the two ad network wrappers that AdsGameManager drives (AdMob: banner, interstitial and
 // rewarded video; Unity Ads: video placements) with their listener interfaces and settings, in namespace
 // LorleRo as the caller sees them. A load reports back to the listener on the next frame (a failure
-// instead while AdNetwork.NoFill is set: Unity Ads after its time-out); a shown interstitial closes and
+// instead while AdNetwork.NoFill is set: Unity Ads waits for fill up to its time-out); a shown interstitial closes and
 // a shown video finishes with its reward on the next frame. What a person would see prints "[ad] ...".
 using System;
 using System.Collections;
@@ -242,17 +242,26 @@ namespace LorleRo
 
         public void LoadVideo(string placementId)
         {
-            // Without fill the load gives up after the time-out.
-            AdNetwork.Later(owner, AdNetwork.NoFill ? timeOutLoadVideo : 0, () =>
+            owner.StartCoroutine(Load(placementId));
+        }
+
+        // The load waits for fill: it is done on the first frame with fill, or gives up after the time-out.
+        private IEnumerator Load(string placementId)
+        {
+            float waited = 0;
+            do
             {
-                if (AdNetwork.NoFill)
-                {
-                    listener.UnityVideoLoadFailed();
-                    return;
-                }
-                readyPlacements.Add(placementId);
-                listener.UnityVideoLoaded();
-            });
+                yield return null;
+                waited += Time.deltaTime;
+            }
+            while (AdNetwork.NoFill && waited < timeOutLoadVideo);
+            if (AdNetwork.NoFill)
+            {
+                listener.UnityVideoLoadFailed();
+                yield break;
+            }
+            readyPlacements.Add(placementId);
+            listener.UnityVideoLoaded();
         }
 
         public bool IsVideoReady(string placementId)

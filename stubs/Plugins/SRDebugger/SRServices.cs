@@ -1,7 +1,8 @@
 // Stands in for SRDebugger's service layer: SRF.Service.SRServiceManager (a type -> instance registry
 // that, as SRF does, creates a missing service from its implementation on first request),
 // SRDebugger.Services (IDebugService, IConsoleService), the console service that keeps the log lines
-// (SRDebugger.Services.Implementation.StandardConsoleService) and the debug service (SRDebugger.Internal).
+// (SRDebugger.Services.Implementation.StandardConsoleService), the debug service (SRDebugger.Internal)
+// and the in-game console panel that shows those lines (SRDebugger.UI.ConsoleView).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,6 +98,28 @@ namespace SRDebugger.Internal
         public IConsoleService Console
         {
             get { return SRServiceManager.GetService<IConsoleService>(); }
+        }
+    }
+}
+
+namespace SRDebugger.UI
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using SRDebugger.Services;
+    using SRF.Service;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    // SRDebugger's in-game console panel: its Text shows the newest lines that the console service keeps.
+    public class ConsoleView : MonoBehaviour
+    {
+        private const int Lines = 3;
+
+        private void Update()
+        {
+            IReadOnlyList<string> entries = SRServiceManager.GetService<IConsoleService>().Entries;
+            GetComponent<Text>().text = string.Join("\n", entries.Skip(entries.Count - Lines));
         }
     }
 }

@@ -354,6 +354,11 @@ namespace Host
             {
                 seen.Append(" width=").Append(((RectTransform)go.transform).sizeDelta.x.ToString("0", CultureInfo.InvariantCulture));
             }
+            if (go.transform.localScale != Vector3.one)
+            {
+                // Grown or shrunk (a pulse, a pop): its size against the usual one.
+                seen.Append(" scale=").Append(go.transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture));
+            }
             Spine.Unity.SkeletonGraphic skeleton = go.GetComponent<Spine.Unity.SkeletonGraphic>();
             if (skeleton != null && skeleton.enabled)
             {
@@ -367,6 +372,12 @@ namespace Host
                 {
                     seen.Append(" anim=").Append(playing);
                 }
+            }
+            Canvas canvas = go.GetComponent<Canvas>();
+            if (canvas != null && canvas.overrideSorting && canvas.sortingLayerName == "Tutorial")
+            {
+                // Raised above the tutorial's dimmed overlay: what the current step points at.
+                seen.Append(" [lit]");
             }
             ParticleSystem particles = go.GetComponent<ParticleSystem>();
             if (particles != null && particles.isPlaying)

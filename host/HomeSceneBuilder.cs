@@ -28,7 +28,7 @@ namespace Host
             foreach (Type type in new[]
             {
                 typeof(GameController), typeof(Bootstrap), typeof(PowerUpManager), typeof(PlantManager), typeof(Excute),
-                typeof(ThemeController), typeof(BoosterSoundListener), typeof(MyFacebook), typeof(MyFirebase),
+                typeof(ThemeController), typeof(BoosterSoundListener), typeof(MyFacebook),
                 typeof(PurchaserManager), typeof(AdsGameManager), typeof(LocalNotificationController),
                 typeof(ReloadSceneOnKeyDown), typeof(TestNextDayForReward),
                 typeof(FlyAnimManager), typeof(DailyRewardController)
@@ -63,13 +63,13 @@ namespace Host
             Wire.Set(boardView, "boardItemViewPrefab", Prefabs.BoardItemView);
             BackGroundItem strips = Wire.Child<BackGroundItem>(scenery, "BackgroundStrips");
             Wire.Set(strips, "scrollRect", scroll);
-            // Three strips, bottom to top, one backgroundSize apart, moving at a third of the board's scroll.
-            Wire.Set(Wire.Set(strips, "backgroundSize", 1000f), "offsetMoved", 0.3f);
+            // Three strips, bottom to top, one backgroundSize apart, moving at half the board's scroll.
+            Wire.Set(Wire.Set(strips, "backgroundSize", 600f), "offsetMoved", 0.5f);
             for (int i = 0; i < 3; i++)
             {
                 Image strip = Wire.Child<Image>(strips.gameObject, "Strip" + i);
                 strip.sprite = new Sprite { name = "backgroundStrip" };
-                strip.rectTransform.anchoredPosition = new Vector2(0, 1000 * i);
+                strip.rectTransform.anchoredPosition = new Vector2(0, 600 * i);
             }
             Wire.Child<OptimizeManager>(managers, "OptimizeManager").gameObject.GetComponent<OptimizeManager>();
             Wire.Set(managers.transform.Find("OptimizeManager").GetComponent<OptimizeManager>(), "boardObj", board);
@@ -164,7 +164,10 @@ namespace Host
             tab = Wire.Child<Tab>(ui, "Tab");
             RectTransform container = Wire.Child(tab.gameObject, "Container").GetComponent<RectTransform>();
             Wire.Set(tab, "containerRect", container);
-            Wire.Set(tab, "closeButton", Button(container.gameObject, "CloseTabButton", "Close", tab.OnCloseButtonClick).gameObject);
+            // The close button shows once the container has slid up.
+            GameObject closeTab = Button(container.gameObject, "CloseTabButton", "Close", tab.OnCloseButtonClick).gameObject;
+            closeTab.SetActive(false);
+            Wire.Set(tab, "closeButton", closeTab);
             GameObject buttons = Wire.Child(tab.gameObject, "TabButtons");
             List<TabButtonClick> tabButtons = new List<TabButtonClick>();
             string[] names = { "tree", "powerUp", "spin", "specialTree" };
@@ -218,10 +221,12 @@ namespace Host
             }
             Wire.Set(spin, "slotIcons", icons);
             spinButton = Button(tabObjects[2], "SpinButton", "Spin", spin.OnSpinButtonClick);
-            Wire.Set(spin, "freeSpinObj", Wire.Child<Text>(spinButton.gameObject, "Free").gameObject);
-            Wire.Set(spin, "videoSpinObj", Wire.Child<Text>(spinButton.gameObject, "Video").gameObject);
-            spin.GetComponentsInChildren<Text>(true)[0].text = "Free spin";
-            spin.GetComponentsInChildren<Text>(true)[1].text = "Spin by video";
+            Text free = Wire.Child<Text>(spinButton.gameObject, "Free");
+            free.text = "Free spin";
+            Wire.Set(spin, "freeSpinObj", free.gameObject);
+            Text byVideo = Wire.Child<Text>(spinButton.gameObject, "Video");
+            byVideo.text = "Spin by video";
+            Wire.Set(spin, "videoSpinObj", byVideo.gameObject);
 
             SpecialTreeViewManager special = tabObjects[3].AddComponent<SpecialTreeViewManager>();
             ScrollRect specialList = List(tabObjects[3]);
@@ -276,6 +281,15 @@ namespace Host
             Wire.Child<Image>(birdChild.gameObject, "BirdImage");
             birdChild.gameObject.AddComponent<Button>().onClick.AddListener(bird.OnChildButtonClick);
             Wire.Set(bird, "birdSkeleton", birdChild.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>());
+            // The bird waits just off the right edge (its flights run between x and -x); a tapped
+            // bird leaves over the top; its box drops from under it.
+            birdChild.localPosition = new Vector3(640, 0, 0);
+            Wire.Set(bird, "boxSpawnPos", Wire.Child(birdChild.gameObject, "BoxSpawnPos").GetComponent<RectTransform>());
+            RectTransform leave = Wire.Child(bird.gameObject, "TapTargetPosition").GetComponent<RectTransform>();
+            leave.localPosition = new Vector3(0, 1200, 0);
+            Wire.Set(bird, "tapTargetPosition", leave);
+            Wire.Set(bird, "flyingAnim", "fly");
+            Wire.Set(bird, "tapAnim", "tap");
 
             X2BoosterManager x2 = Wire.Child<X2BoosterManager>(ui, "X2Booster");
             RectTransform badge = Wire.Child(x2.gameObject, "X2Badge").GetComponent<RectTransform>();
@@ -283,6 +297,13 @@ namespace Host
             badge.gameObject.AddComponent<Image>();
             badge.gameObject.AddComponent<Button>().onClick.AddListener(x2.OnX2BoosterButtonClick);
             Wire.Set(x2, "timeText", Wire.Child<Text>(badge.gameObject, "TimeText"));
+            // The badge slides between a point by the right edge and one past it.
+            foreach (var (field, x) in new[] { ("showingPos", 440f), ("hidingPos", 700f) })
+            {
+                GameObject point = Wire.Child(x2.gameObject, field);
+                point.transform.localPosition = new Vector3(x, 0, 0);
+                Wire.Set(x2, field, point.transform);
+            }
 
             BoxTreeButton box = Wire.Child<BoxTreeButton>(ui, "BoxTreeButton");
             box.gameObject.AddComponent<Image>();
@@ -314,10 +335,17 @@ namespace Host
                 GameObject cell = UnityEngine.Object.Instantiate(i % 7 == 6 ? Prefabs.ItemDailyBonus : Prefabs.ItemDaily, grid.transform);
                 cell.name = "Day" + (i + 1);
                 cell.GetComponent<ItemDaily>().indexDay = i;
+                cell.AddComponent<Button>().onClick.AddListener(() => daily.OnClickItemDaily(cell));
             }
             Wire.Set(daily, "grid", grid);
+            daily.dailyRewardData = Resources.Load<ItemDailyScriptableObject>("DailyReward/DailyRewardData");
+            // The cells' icons, in TypeRewardDaily's order.
+            daily.iconValue = new[] { "daily_coin", "daily_tree", "daily_rain", "daily_anti_bug", "daily_be_like_bee" }.Select(name => new Sprite { name = name }).ToArray();
+            daily.colorTextUnlocked = Color.white;
             daily.btnClaim = Button(daily.gameObject, "ClaimButton", "Claim", null).gameObject;
-            daily.btnClaimX2 = Button(daily.gameObject, "ClaimX2Button", "Claim x2", null).gameObject;
+            daily.btnClaim.GetComponent<Button>().onClick.AddListener(() => daily.OnClaim(daily.btnClaim));
+            daily.btnClaimX2 = Button(daily.gameObject, "ClaimX2Button", "Claim x2 (video)", null).gameObject;
+            daily.btnClaimX2.GetComponent<Button>().onClick.AddListener(() => daily.OnClaimX2(daily.btnClaimX2));
             Wire.Set(daily, "DoTweenAnimation", daily.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>());
             return daily;
         }
@@ -350,6 +378,16 @@ namespace Host
                 Step<UpgradeBoosterTutorialStep>(group, TutorialType.UpgradeBooster, ("miraclaRainItem", miracleRainRow)),
             };
             Wire.Set(manager, "tutorialSteps", steps);
+            // The parts that a step reveals once its player action is done carry the button that
+            // ends it: the dead bug's, and the upgraded booster's "well done".
+            BugTutorialStep bug = (BugTutorialStep)steps.Find(s => s.type == TutorialType.BugTutorial);
+            GameObject bugRemoved = Wire.Child(bug.gameObject, "BugRemoved", false);
+            Wire.Set(bug, "removeBugContainerTrans", bugRemoved.transform);
+            Button(bugRemoved, "ContinueButton", "Continue", bug.Completed);
+            UpgradeBoosterTutorialStep upgrade = (UpgradeBoosterTutorialStep)steps.Find(s => s.type == TutorialType.UpgradeBooster);
+            GameObject wellDone = Wire.Child(upgrade.gameObject, "WellDone", false);
+            Wire.Set(upgrade, "wellDoneContainerTrans", wellDone.transform);
+            Button(wellDone, "ContinueButton", "Well done", upgrade.CompletedButtonClick);
             foreach (TutorialStep step in steps)
             {
                 var completed = step.GetType().GetMethod("Completed");

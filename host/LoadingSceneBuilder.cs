@@ -14,6 +14,8 @@ namespace Host
         {
             GameObject config = Wire.Child(null, "GameConfigManager");
             config.AddComponent<GameConfigManager>();
+            // The remote config is fetched while loading, so Home starts with its values.
+            config.AddComponent<LorleRo.MyFirebase>();
             // Before Home wakes: a start whose tutorial is not done clears the saved game, so Home
             // loads fresh and the tutorial begins again.
             Wire.Child<TutorialCheckHomeScene>(null, "TutorialCheckHomeScene");

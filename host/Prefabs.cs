@@ -157,6 +157,13 @@ namespace Host
             SkeletonGraphic boxSkeleton = Child<SkeletonGraphic>(box.gameObject, "boxSkeleton");
             boxSkeleton.skeletonDataAsset = boxData;
             Set(box, "boxSkeleton", boxSkeleton);
+            // It falls a screen's height in about two seconds; its burst plays once.
+            Set(box, "moveSpeed", 900f);
+            ParticleSystem burst = Child<ParticleSystem>(box.gameObject, "particle");
+            ParticleSystem.MainModule main = burst.main;
+            main.loop = false;
+            main.duration = 1.5f;
+            Set(box, "particle", burst);
             BirdFlyBox = box.gameObject;
         }
 
@@ -301,7 +308,7 @@ namespace Host
                 }
                 else
                 {
-                    Child<Image>(cell, part);
+                    Child<Image>(cell, part).sprite = new Sprite { name = part };
                 }
             }
             return cell;

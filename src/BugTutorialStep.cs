@@ -124,6 +124,7 @@ public class BugTutorialStep : TutorialStep
         // Clears the pending flag so Start no longer keeps the tutorial group alive for this step.
         PlayerPrefsX.SetBool(keyShow, false);
         TutorialManager.instance.CompletedCurrentStep();
+        TutorialManager.instance.Activate(TutorialType.TapToOpenSpinMenu);
         //Hiện banner lên
         AdsGameManager.Instance.ShowBanner();
     }

@@ -319,7 +319,7 @@ public class SpinRewardPopup : Popup
 
         // After a spin claim, closes the tab first and starts the special plant tutorial from the
         // close callback, once that tutorial can activate.
-        if (!isBirdFlyReward && TutorialManager.instance.CanActivate(TutorialType.TapToOpenSpecialPlantMenu))
+        if (!isBirdFlyReward && TutorialManager.WaittingToShowTapToOpenSpecialPlant)
         {
             Tab.instance.Close(new Callback(() =>
             {

@@ -17,10 +17,11 @@ namespace Tests
             return folder;
         }
 
-        public static (string Out, string Err) Play(string commands, string dataFolder = null)
+        /// <summary>options: more arguments of the start (--test, --no-log).</summary>
+        public static (string Out, string Err) Play(string commands, string dataFolder = null, string options = "")
         {
             string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", $"\"{host}\" --data \"{dataFolder ?? NewDataFolder()}\"")
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", $"\"{host}\" --data \"{dataFolder ?? NewDataFolder()}\" {options}")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,

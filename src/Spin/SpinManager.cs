@@ -219,6 +219,15 @@ public class SpinManager : MonoBehaviour
         {
             return cards[UnityEngine.Random.Range(0, cards.Count)];
         }
+        return SlotByWeight(items, canCard, UnityEngine.Random.value);
+    }
+
+    /// <summary>
+    /// The slot at that fraction (0 to 1) of the summed weights, walking the slots in order; seed
+    /// slots count only when canCard.
+    /// </summary>
+    public static int SlotByWeight(List<SpinItem> items, bool canCard, float fraction)
+    {
         int total = 0;
         for (int i = 0; i < items.Count; i++)
         {
@@ -227,7 +236,7 @@ public class SpinManager : MonoBehaviour
                 total += items[i].weight;
             }
         }
-        float point = UnityEngine.Random.value * total;
+        float point = fraction * total;
         int last = 0;
         for (int i = 0; i < items.Count; i++)
         {

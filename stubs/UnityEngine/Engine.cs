@@ -14,7 +14,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        /// <summary>Stand-ins and game code tick here each frame, after LateUpdate (scaled delta time).</summary>
+        /// <summary>Stand-ins and game code tick here each frame, after Update and before coroutines (scaled delta time).</summary>
         public static event Action<float> FrameHooks;
         /// <summary>JSON ScriptableObjects are read from &lt;ResourcesFolder&gt;/&lt;path&gt;.json.</summary>
         public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -65,15 +65,15 @@ namespace UnityEngine
             {
                 if (mb.started && mb.onEnableCalled) Call(mb, "Update");
             }
+            foreach (Action<float> hook in FrameHooks?.GetInvocationList() ?? new Delegate[0])
+            {
+                Guard(() => hook(Time.deltaTime));
+            }
             StepCoroutines(false);
             foreach (AsyncOperation op in loads.ToArray()) op.Step();
             foreach (MonoBehaviour mb in live.ToArray())
             {
                 if (mb.started && mb.onEnableCalled) Call(mb, "LateUpdate");
-            }
-            foreach (Action<float> hook in FrameHooks?.GetInvocationList() ?? new Delegate[0])
-            {
-                Guard(() => hook(Time.deltaTime));
             }
             StepCoroutines(true);
             foreach (var d in toDestroy.Where(d => d.time <= Time.time).ToArray())

@@ -7,8 +7,12 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         private float duration = 5;
+        private bool loop = true;
+        private bool playing;
+        private float playedAt;
 
-        public bool isPlaying { get; private set; }
+        /// <summary>A system that does not loop stops by itself once its duration has passed.</summary>
+        public bool isPlaying => playing && (loop || Time.time - playedAt < duration);
         public MainModule main => new MainModule(this);
 
         /// <summary>The main settings, as a view on the system (as Unity).</summary>
@@ -17,6 +21,7 @@ namespace UnityEngine
             private readonly ParticleSystem system;
             internal MainModule(ParticleSystem system) { this.system = system; }
             public float duration { get => system.duration; set => system.duration = value; }
+            public bool loop { get => system.loop; set => system.loop = value; }
         }
 
         public void Play(bool withChildren = true) => SetPlaying(true, withChildren);
@@ -26,7 +31,8 @@ namespace UnityEngine
         {
             foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this })
             {
-                p.isPlaying = playing;
+                p.playing = playing;
+                p.playedAt = Time.time;
             }
         }
     }

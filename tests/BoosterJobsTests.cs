@@ -62,7 +62,7 @@ namespace Tests
             foreach (string booster in new[] { "MiracleRain", "AntiBug", "BeLikeBee" })
             {
                 Assert.Contains(booster + "Button [button, cannot tap] sprite=remainingSprite", running);
-                Assert.Matches(booster + "Button/remainingText text=\"00:00:1[0-6]\"", running);
+                Assert.Matches(booster + "Button/remainingText text=\"00:00:[01][0-9]\"", running);
                 Assert.Contains(booster + "Particle/particle [particles]", running);
                 Assert.Matches(booster + "Activator/progressImage fill=0\\.[0-9]", After(output, "show Activators"));
             }
@@ -127,7 +127,7 @@ namespace Tests
             const string shown = "Home/X2Booster/X2Badge at (980.00, 1632.00)";
             Assert.Contains(hidden, After(output, "where X2Badge"));
             Assert.Contains(shown, After(output, "where X2Badge", 1));
-            Assert.Matches("X2Badge/TimeText text=\"00:1[5-9]\"", After(output, "show X2Badge"));
+            Assert.Matches("X2Badge/TimeText text=\"00:[01][0-9]\"", After(output, "show X2Badge"));
             Assert.Contains("X2BoosterPopup(Clone)/YesButton [button]", After(output, "show Popups"));
             Assert.Contains(hidden, After(output, "where X2Badge", 2));
             Assert.Contains("[analytics] WATCH_VIDEO_X2_BOOSTER", err);

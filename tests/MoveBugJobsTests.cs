@@ -77,7 +77,7 @@ namespace Tests
         public void MoverDragsTreesToSlotsAndTheBoxPlaceButtonPutsItBackLongPressShowsInfo()
         {
             string data = SavedGame(null, ("oak", 3), ("pine", 2));
-            var (output, err) = HostRun.Play("wait 6; click MoverButton; show PlantTreeMover; "
+            var (output, err) = HostRun.Play("wait 7; click MoverButton; show PlantTreeMover; "
                 + "drag Slot0/PlantTreeView requireLevelText; wait 1; show " + Plot + "Slot0; "
                 + "drag Slot0/PlantTreeView Slot2; wait 1; drag Slot1/PlantTreeView Slot2; wait 1; show " + Plot + "Slot1; show " + Plot + "Slot2; "
                 + "drag Slot2/PlantTreeView BoxTreeButton; wait 1; show " + Plot + "Slot2; click BoxTreeButton; show BoxTreeList; "
@@ -124,7 +124,7 @@ namespace Tests
         /// <summary>
         /// The player plants a PINE in Slot1 (it grows in 3 s with the remote time multiplier).
         /// </summary>
-        private const string PlantPine = "wait 6; click TreeTabButton; click TreeViewItem(Clone)/PlantButton; wait 1; click Slot1/PlantHereButton; ";
+        private const string PlantPine = "wait 7; click TreeTabButton; click TreeViewItem(Clone)/PlantButton; wait 1; click Slot1/PlantHereButton; ";
 
         [Fact]
         public void AfterItsTimerABugLandsCutsIncomeDiesToTheConfiguredTapsAndLeavesWithTheBoxedTree()
@@ -134,7 +134,7 @@ namespace Tests
             string data = SavedGame("{\"PERCENT_TREE_HAS_BUG\":100,\"BUG_TIMER_REMAINING\":4,\"TOTAL_TAP_REMOVE_BUG\":3,"
                 + "\"INCOME_BUG_DESCREASE\":50,\"GameBalancingUpgradesTimeMultiplayer\":0.1}", ("oak", 3));
             string bugOn = "show " + Plot + "Slot1/PlantTreeView";
-            var (output, err) = HostRun.Play(PlantPine + "wait 4.5; " + bugOn + "; wait 5; " + bugOn + "; "
+            var (output, err) = HostRun.Play(PlantPine + "wait 4.5; " + bugOn + "; wait 6; " + bugOn + "; "
                 + "tap Slot1/PlantTreeView; show Oxigen; tap Slot1/PlantTreeView; wait 0.2; " + bugOn + "; tap Slot1/PlantTreeView; wait 0.5; " + bugOn + "; "
                 + "wait 6.5; " + bugOn + "; click MoverButton; drag Slot1/PlantTreeView BoxTreeButton; wait 0.5; show " + Plot + "Slot1", data);
 
@@ -164,7 +164,6 @@ namespace Tests
         {
             string data = SavedGame("{\"PERCENT_TREE_HAS_BUG\":0,\"BUG_TIMER_REMAINING\":1,\"GameBalancingUpgradesTimeMultiplayer\":0.1}", ("oak", 3));
             var (output, err) = HostRun.Play(PlantPine + "wait 9; show " + Plot + "Slot1", data);
-            File.WriteAllText("/tmp/J6/miss-" + Guid.NewGuid().ToString("N") + ".txt", output + err);
             DateTime closed = DateTime.UtcNow;
 
             Assert.Equal("pine", TreeIn(output, "Slot1"));

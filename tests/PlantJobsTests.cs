@@ -150,7 +150,7 @@ namespace Tests
         public void UpgradesSpendTheCostRaiseTheLevelEvolveTheLookAndTheGrownPopupPaysTwiceTheBandsCost()
         {
             var (output, _) = HostRun.Play("wait 6; click TreeTabButton; wait 1; show " + Row + "UpgradeButton; click UpgradeButton; wait 0.8; show Slot0; " +
-                "show TreeGrownPopup(Clone); show TopBanner/Coin; click TreeGrownPopup(Clone)/ClaimButton; wait 0.5; show TopBanner/Coin; " +
+                "show TreeGrownPopup(Clone); show TopBanner/Coin; click TreeGrownPopup(Clone)/ClaimButton; wait 1.5; show TopBanner/Coin; " +
                 "show " + Row + "UpgradeX10Button; click UpgradeX10Button; wait 1.5; show " + Row + "levelText; show Slot0; show TreeGrownPopup(Clone)",
                 SavedGame(700, 3, 0, 9));
             var shows = Shows(output);
@@ -168,15 +168,16 @@ namespace Tests
         }
 
         [Fact]
-        public void NearTheLevelCapTheMultiUpgradeBuysWhatTheCoinsPayFor()
+        public void NearTheLevelCapTheMultiUpgradeBuysUpToTheCapThenTheRowOffersAPlantNew()
         {
             var (output, _) = HostRun.Play("wait 6; click TreeTabButton; wait 1; show " + Row + "UpgradeX10Button; click UpgradeX10Button; wait 1; " +
-                "show " + Row + "levelText; show " + Row + "UpgradeButton", SavedGame(17000, 3, 0, 45));
+                "show " + Row + "levelText; show " + Row + "PlantButton; show TreeGrownPopup(Clone)", SavedGame(32000, 3, 0, 45));
             var shows = Shows(output);
-            Assert.Contains("upgradeMultiTittle text=\"x3\"", shows[0]);
-            Assert.Contains("upgradeMultiText text=\"16.27K\"", shows[0]);
-            Assert.Contains("LV.</color>48", shows[1]);
-            Assert.Contains("UpgradeButton [button, cannot tap]", shows[2]);
+            Assert.Contains("upgradeMultiTittle text=\"x5\"", shows[0]);
+            Assert.Contains("upgradeMultiText text=\"31.59K\"", shows[0]);
+            Assert.Contains("LV.</color>50", shows[1]);
+            Assert.Contains("PlantButton/unlockLevelText text=\"Plant New\"", shows[2]);
+            Assert.Contains("earningText text=\"18.85K\"", shows[3]);
         }
 
         [Fact]

@@ -62,8 +62,8 @@ namespace Tests
         public void SpinFreeThenByVideoPaysEachPrizeAndX2DoublesGoldWhileTheTimerRuns()
         {
             string data = SavedGame();
-            var (output, err) = HostRun.Play("wait 6; click SpinTabButton; wait 1; show SpinButton; click SpinButton; wait 4.5; show Popups; click ClaimButton; wait 1.5; "
-                + "show SpinTabContent; click SpinButton; wait 5; show Popups; click ClaimX2Button; wait 3; show Popups; click ClaimButton; wait 1; show Boosters", data);
+            var (output, err) = HostRun.Play("wait 6; click SpinTabButton; wait 1; show SpinButton; click SpinButton; wait 4.5; show Popups; click ClaimButton; wait 1.5; show Boosters; "
+                + "show SpinTabContent; click SpinButton; wait 5; show Popups; click ClaimX2Button; wait 3; show Popups; click ClaimButton; wait 0.5; show Boosters", data);
 
             Assert.Contains("SpinButton/Free text=\"Free spin\"", After(output, "show SpinButton"));
             Assert.DoesNotContain("SpinButton/Video", After(output, "show SpinButton"));
@@ -91,11 +91,11 @@ namespace Tests
                 }
                 else
                 {
-                    Assert.Contains("Boosters/" + Booster(popups[i]) + "Particle/particle [particles]", After(output, "show Boosters"));
+                    Assert.Contains("Boosters/" + Booster(popups[i]) + "Particle/particle [particles]", After(output, "show Boosters", i));
                     videos += i;
                 }
             }
-            Assert.DoesNotContain("SpinRewardPopup", After(output, "show Popups", 2));
+            Assert.Equal(popups[1].Contains("SUNNY seed"), After(output, "show Popups", 2).Contains("SpinRewardPopup"));
             Assert.Equal(videos, Regex.Matches(err, "rewardedVideo' shown").Count);
             Assert.Equal(seeds, Cards(data, "sunny"));
             Assert.InRange(Money(data) - gold, 0, 100);

@@ -46,6 +46,7 @@ public class Bootstrap : MonoBehaviour
 
     private void OnDestroy()
     {
+        CheckBugTutorial();
         SaveGame();
     }
 

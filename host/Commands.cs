@@ -354,11 +354,6 @@ namespace Host
             {
                 seen.Append(" width=").Append(((RectTransform)go.transform).sizeDelta.x.ToString("0", CultureInfo.InvariantCulture));
             }
-            if (go.transform.localScale != Vector3.one)
-            {
-                // Grown or shrunk (a pulse, a pop): its size against the usual one.
-                seen.Append(" scale=").Append(go.transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture));
-            }
             Spine.Unity.SkeletonGraphic skeleton = go.GetComponent<Spine.Unity.SkeletonGraphic>();
             if (skeleton != null && skeleton.enabled)
             {
@@ -404,6 +399,11 @@ namespace Host
             if (dropdown != null && dropdown.options.Count > 0)
             {
                 seen.Append(" choice=").Append(dropdown.options[dropdown.value].text);
+            }
+            if (go.transform.localScale != Vector3.one)
+            {
+                // Grown or shrunk (a pulse, a pop): its size against the usual one.
+                seen.Append(" scale=").Append(go.transform.localScale.x.ToString("0.00", CultureInfo.InvariantCulture));
             }
             return seen.ToString();
         }

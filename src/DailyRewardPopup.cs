@@ -157,9 +157,9 @@ public class DailyRewardPopup : Popup
                     {
                         switch (tree.Name)
                         {
-                            case "C_PAIN":
+                            case "C-PAIN":
                                 rewardImage.sprite = sPainTreeRewardSprite;
-                                cardDescriptionText.text = "<color=#FEFFD7>+1</color> Octus seed";
+                                cardDescriptionText.text = "<color=#FEFFD7>+1</color> C-Pain seed";
                                 break;
                             case "OLLY":
                                 rewardImage.sprite = ollyTreeRewardSprite;

@@ -17,13 +17,12 @@ namespace Tests
         private static readonly string Today = DateTime.Now.ToString("yyyy-MM-dd");
         private static readonly string Yesterday = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
 
-        private static string Tree(int level, int cards = 0, bool gift = false) =>
-            new JObject { ["level"] = level, ["seed"] = level, ["plantting"] = false, ["collectCard"] = cards, ["giftTreeActive"] = gift, ["indexShowUI"] = 0, ["showUnlockVideoButton"] = true }.ToString();
+        private static string Tree(int level, int cards = 0) =>
+            new JObject { ["level"] = level, ["seed"] = level, ["plantting"] = false, ["collectCard"] = cards, ["giftTreeActive"] = false, ["indexShowUI"] = 0, ["showUnlockVideoButton"] = true }.ToString();
 
         /// <summary>A data folder holding a returning player's saved game, changed as the test needs.</summary>
         private static string SavedGame(Action<JObject> change = null)
         {
-            JObject trees = new JObject { ["oak"] = Tree(1) };
             JObject prefs = new JObject
             {
                 ["Tutorial_Done_Key"] = 1, ["Tutorial_Show_Key"] = 0, ["TermOfServiceShowKey"] = 0, ["Key_Money"] = "0",
@@ -34,7 +33,7 @@ namespace Tests
             {
                 prefs[button + "_Button_Show_Key"] = 1;
             }
-            prefs["KEY_TreeData"] = trees;
+            prefs["KEY_TreeData"] = new JObject { ["oak"] = Tree(1) };
             change?.Invoke(prefs);
             prefs["KEY_TreeData"] = prefs["KEY_TreeData"].ToString();
             string folder = HostRun.NewDataFolder();
@@ -125,7 +124,8 @@ namespace Tests
         [Fact]
         public void SeedsCountUpToTheRequirementWhichAloneLetsASpecialTreeBePlanted()
         {
-            global::Tree sunny = TreeResources.Load("TreeResource").trees.First(tree => tree.Name == "SUNNY");
+            // A copy: the loaded asset is shared with the other tests of the process.
+            global::Tree sunny = UnityEngine.Object.Instantiate(TreeResources.Load("TreeResource").trees.First(tree => tree.Name == "SUNNY"));
             for (int i = 1; i < sunny.cardRequire; i++)
             {
                 sunny.CollectedCard();
@@ -200,7 +200,7 @@ namespace Tests
             Assert.DoesNotContain("Grid/Day8/claimed", calendar);
             Assert.DoesNotContain("ClaimX2Button", calendar);
             Assert.Contains("+1</color> Olly seed", After(output, "show Popups"));
-            Assert.Matches("^[^\n]*nameText text=\"OLLY\"", Regex.Match(After(output, "show SpecialTreeTabContent"), "[^\n]*nameText[^\n]*").Value);
+            Assert.Contains("nameText text=\"OLLY\"", Regex.Match(After(output, "show SpecialTreeTabContent"), "[^\n]*nameText[^\n]*").Value);
             Assert.Equal(6, (int)Saved(data)["KEY_COUNT_DAY"]);
         }
 

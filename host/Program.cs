@@ -48,6 +48,7 @@ namespace Host
             Commands commands = new Commands(Console.WriteLine);
             Stopwatch clock = Stopwatch.StartNew();
             double waitUntil = 0;
+            double lastFrame = 0;
             while (!commands.QuitRequested && !Engine.HasQuit)
             {
                 double frameStart = clock.Elapsed.TotalSeconds;
@@ -70,7 +71,10 @@ namespace Host
                 {
                     break;
                 }
-                Engine.Tick(FrameSeconds);
+                // The frame's step is the real time since the last one, so game time keeps up
+                // with the wall clock however busy the machine is.
+                Engine.Tick((float)(frameStart - lastFrame));
+                lastFrame = frameStart;
                 double left = FrameSeconds - (clock.Elapsed.TotalSeconds - frameStart);
                 if (left > 0)
                 {

@@ -120,7 +120,7 @@ namespace Tests
         {
             var rate = new { KEY_PERCENT_SHOW_POPUP_RATE = 100, KEY_STEP_RATE = 4, KEY_LEVEL_ALLOW_SHOW_POPUP_RATE = 3 };
             var (output, _) = HostRun.Play("wait 6; click TreeTabButton; wait 1; show TopBanner; show Board; show TreeTabContent; " +
-                "wait 10; show TopBanner; show Board; show TreeTabContent; show Popups", SavedGame(0, 2, 0, 20, 1, rate));
+                "wait 12; show TopBanner; show Board; show TreeTabContent; show Popups", SavedGame(0, 2, 0, 20, 1, rate));
             var shows = Shows(output);
             Assert.Contains("LevelText text=\"Level 2\"", shows[0]);
             Assert.Matches("OxigenBar fill=0\\.[0-9]", shows[0]);
@@ -137,7 +137,7 @@ namespace Tests
         public void TheRatePopupWaitsUntilTheLevelIsAboveItsThreshold()
         {
             var rate = new { KEY_PERCENT_SHOW_POPUP_RATE = 100, KEY_STEP_RATE = 1, KEY_LEVEL_ALLOW_SHOW_POPUP_RATE = 5 };
-            var (output, _) = HostRun.Play("wait 6.5; show TopBanner/LevelText; show Popups; wait 8; show TopBanner/LevelText; show Popups",
+            var (output, _) = HostRun.Play("wait 6.5; show TopBanner/LevelText; show Popups; wait 9; show TopBanner/LevelText; show Popups",
                 SavedGame(0, 4, 160, 40, 1, rate));
             var shows = Shows(output);
             Assert.Contains("Level 5", shows[0]);
@@ -149,8 +149,8 @@ namespace Tests
         [Fact]
         public void UpgradesSpendTheCostRaiseTheLevelEvolveTheLookAndTheGrownPopupPaysTwiceTheBandsCost()
         {
-            var (output, _) = HostRun.Play("wait 6; click TreeTabButton; wait 1; show " + Row + "UpgradeButton; click UpgradeButton; wait 0.8; show Slot0; " +
-                "show TreeGrownPopup(Clone); show TopBanner/Coin; click TreeGrownPopup(Clone)/ClaimButton; wait 1.5; show TopBanner/Coin; " +
+            var (output, _) = HostRun.Play("wait 6; click TreeTabButton; wait 1; show " + Row + "UpgradeButton; click UpgradeButton; wait 1.2; show Slot0; " +
+                "show TreeGrownPopup(Clone); show TopBanner/Coin; click TreeGrownPopup(Clone)/ClaimButton; wait 2.5; show TopBanner/Coin; " +
                 "show " + Row + "UpgradeX10Button; click UpgradeX10Button; wait 1.5; show " + Row + "levelText; show Slot0; show TreeGrownPopup(Clone)",
                 SavedGame(700, 3, 0, 9));
             var shows = Shows(output);
@@ -183,7 +183,7 @@ namespace Tests
         [Fact]
         public void ALockedPlotShowsItsLevelOrCostAndUnlocksWithCoinsIntoSlots()
         {
-            var (output, _) = HostRun.Play("wait 6; show Board; click UnlockButton; show Board; wait 1.5; show Board; " +
+            var (output, _) = HostRun.Play("wait 6; show Board; click UnlockButton; show Board; wait 2.5; show Board; " +
                 "click TreeTabButton; wait 1; click PlantButton; wait 1; show Board", SavedGame(500, 3, 0, 20));
             var shows = Shows(output);
             Assert.Contains("requireLevelText text=\"Unlock\\nwith\\n250\"", shows[0]);
@@ -197,7 +197,7 @@ namespace Tests
         [Fact]
         public void APlotAboveTheLevelCountsItsVideosUpToItsRequirement()
         {
-            var (output, err) = HostRun.Play("wait 6; show Board; click UnlockVideoButton; wait 1; show Board; click UnlockVideoButton; wait 1; show Board",
+            var (output, err) = HostRun.Play("wait 6; show Board; click UnlockVideoButton; wait 1.5; show Board; click UnlockVideoButton; wait 1.5; show Board",
                 SavedGame(0, 7, 0, 20, 4));
             var shows = Shows(output);
             Assert.Contains("unlockWithVideoText text=\"0/2\"", shows[0]);

@@ -270,12 +270,7 @@ namespace Host
 
         private static Vector2 ScreenPoint(GameObject go)
         {
-            Vector3 world = go.transform.position;
-            if (go.GetComponentInParent<Canvas>() != null)
-            {
-                return new Vector2(world.x, world.y);
-            }
-            Vector3 screen = Camera.main.WorldToScreenPoint(world);
+            Vector3 screen = Camera.main.WorldToScreenPoint(go.transform.position);
             return new Vector2(screen.x, screen.y);
         }
 

@@ -186,6 +186,10 @@ namespace Host
             Set(special, "upgradeTittleText", On(special, "upgradeButton").transform.Find("upgradeTittleText").GetComponent<Text>());
             Set(special, "maxUpgradeObj", Label(special, "maxUpgradeObj", "MAX", false).gameObject);
             Set(special, "giftTreeSeedLockedText", Label(special, "giftTreeSeedLockedText", "Plant the seed to grow it", false));
+            // The seed count sits in its icon, so it hides with it on an unlocked row.
+            GameObject cardIcon = Child<Image>(special.gameObject, "cardIcon").gameObject;
+            Set(special, "cardIcon", cardIcon);
+            Set(special, "cardText", Label(cardIcon, "cardText", ""));
             SpecialTreeRow = special.gameObject;
 
             BoxTreeItemView boxRow = Root<BoxTreeItemView>("BoxTreeItemView", 1000, 200);

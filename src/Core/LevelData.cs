@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The player's level and the oxygen gathered towards the next one, kept in PlayerPrefs. Level n
 /// needs firstLevelOxigen * oxigenGrowth^(n-1) oxygen; the rest carries over. Each level reached
-/// dispatches On_Level_Changed with the new index.
+/// dispatches On_Level_Changed with the new index. A level reached after the tutorial pays
+/// levelUpBonusSeconds of the board's income.
 /// </summary>
 [CreateAssetMenu(fileName = "LevelData", menuName = "Data/LevelData")]
 public class LevelData : ScriptableObject
@@ -13,6 +14,7 @@ public class LevelData : ScriptableObject
 
     [SerializeField] private double firstLevelOxigen = 50;
     [SerializeField] private double oxigenGrowth = 1.5;
+    [SerializeField] private double levelUpBonusSeconds = 300;
 
     private static LevelData instance;
     private Level currentLevel;
@@ -41,6 +43,11 @@ public class LevelData : ScriptableObject
         double oxigen;
         double.TryParse(PlayerPrefs.GetString(Oxigen_Key, "0"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out oxigen);
         currentLevel.Oxigen = oxigen;
+    }
+
+    public double LevelUpBonus
+    {
+        get { return levelUpBonusSeconds * BoardManager.Instance.TotalPlantTreeDps(); }
     }
 
     public double OxigenRequire(int index)

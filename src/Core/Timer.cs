@@ -72,12 +72,12 @@ public class Timer
     }
 
     /// <summary>
-    /// The part of the duration still to run, 1 down to 0: the bars that show a timer run down.
+    /// The part of the duration that has passed, 0 up to 1.
     /// </summary>
     public float GetPercentage()
     {
         double total = (endTime - startTime).TotalSeconds;
-        return total <= 0 ? 0f : Mathf.Clamp01((float)(GetTimeLeft().TotalSeconds / total));
+        return total <= 0 ? 1f : Mathf.Clamp01(1f - (float)(GetTimeLeft().TotalSeconds / total));
     }
 
     private static void TickAll(float deltaTime)

@@ -74,12 +74,21 @@ public class Menu : BaseScene
     }
 
     /// <summary>
-    /// Each level reached may ask for a rating.
+    /// Each level reached after the tutorial pays its bonus, and may ask for a rating until the
+    /// player has rated.
     /// </summary>
     private void OnLevelChanged(int level)
     {
         levelText.text = "Level " + level;
-        RateController.instance.CheckAndShowRatePopup();
+        if (TutorialManager.instance.TutorialDone)
+        {
+            double bonus = LevelManager.Instance.LevelData.LevelUpBonus;
+            OpenPopup<LevelUpBonusPopUp>("Popups/LevelUpBonusPopup", popup => popup.OnOpen(bonus));
+        }
+        if (PlayerPrefsX.GetBool(RateController.Rate_Show_Key, true))
+        {
+            RateController.instance.CheckAndShowRatePopup();
+        }
     }
 
     /// <summary>

@@ -56,6 +56,7 @@ namespace LorleRo
         private void ApplyRemoteValues(GameConfigManager config)
         {
             ApplyDouble(config.FirebaseGameBalancingUpgradesPricesMultiplayerKey, v => config.GameBalancingUpgradesPricesMultiplayer = v);
+            ApplyDouble(config.gameconfig.firebaseGameBalancingUpgradesPricesMultiplayerForBoardKey, v => config.gameconfig.GameBalancingUpgradesPricesMultiplayerForBoard = v);
             ApplyDouble(config.FirebaseGameBalancingUpgradesTimeMultiplayerKey, v => config.GameBalancingUpgradesTimeMultiplayer = v);
             ApplyInt(GameConfig.KeyPercentShowPopupRate, v => config.PercentShowRatePopup = v);
             ApplyInt(GameConfig.KeyStepRate, v => config.StepRateShowRatePopup = v);

@@ -140,11 +140,13 @@ public abstract class AbstractPowerup : ScriptableObject
     }
 
     /// <summary>
-    /// Starts the recharge (kept if one already runs) and shows the run's bar on the activator.
+    /// Starts the recharge (kept if one already runs), shows it on the booster buttons and the
+    /// run's bar on the activator.
     /// </summary>
     public virtual void StartWaiting()
     {
         timer.ScheduleTimer(TimeSpan.FromSeconds(ReloadTime));
+        PowerUpViewManager.instance.OnWatchVideoCompleted();
         PowerUpActivatorManager.Instance.StartWaiting(type);
     }
 

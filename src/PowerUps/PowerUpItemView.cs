@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One row of the booster tab: the booster's icon, name, level and effect, and its upgrade button
-/// with the price. The price dims when the coins do not cover it; a tap checks the coins again.
+/// with the price. The price dims and the button locks when the coins do not cover it.
 /// </summary>
 public class PowerUpItemView : MonoBehaviour
 {
@@ -76,12 +76,14 @@ public class PowerUpItemView : MonoBehaviour
         bool max = powerUp.upgrader.MaxUpgraded;
         maxUpgradeObj.SetActive(max);
         costText.gameObject.SetActive(!max);
+        upgradeButton.interactable = false;
         if (!max)
         {
             double cost = powerUp.upgrader.GetCost();
             costText.text = cost.ToCurrency();
             Color c = costText.color;
-            c.a = GameController.instance.GetCoin() >= cost ? 1f : 0.5f;
+            upgradeButton.interactable = GameController.instance.GetCoin() >= cost;
+            c.a = upgradeButton.interactable ? 1f : 0.5f;
             costText.color = c;
         }
     }

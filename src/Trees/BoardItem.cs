@@ -85,8 +85,8 @@ public class BoardItem
 
     public void UnlockedItem()
     {
-        GameController.instance.SpendCoin(UnlockedCost);
         unLocked = true;
+        GameController.instance.SpendCoin(UnlockedCost);
         BoardManager.Instance.UpdateLastUnlockIndex();
     }
 

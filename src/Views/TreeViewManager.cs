@@ -69,10 +69,11 @@ public class TreeViewManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A level can unlock trees, so every row is redrawn.
+    /// A level can unlock trees and moves the video offer on, so every row is redrawn.
     /// </summary>
     private void OnLevelChanged(int level)
     {
+        TreeManager.Instance.UpdateLastUnlockIndex();
         var coin = GameController.instance.GetCoin();
         OnCoinChangedPublic(coin);
         if (Tab.instance.tabState != Tab.TabState.Tree)

@@ -9,9 +9,9 @@ namespace UnityEngine
 
         public float orthographicSize = 960;
 
-        /// <summary>The live enabled camera tagged "MainCamera"; without one, the screen's own camera, which
-        /// shows world units as screen pixels (at (540, 960), orthographic size 960), so a point's world x, y
-        /// are its screen x, y.</summary>
+        /// <summary>The live enabled camera tagged "MainCamera"; without one, the screen's own camera at the world
+        /// origin, orthographic size 960, so a world unit is a screen pixel and world (0, 0) is the screen's
+        /// centre.</summary>
         public static Camera main =>
             Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Camera>()).FirstOrDefault(c => c.isActiveAndEnabled && c.gameObject.tag == "MainCamera")
             ?? ScreenCamera;
@@ -26,7 +26,7 @@ namespace UnityEngine
                     {
                         screenCamera = new GameObject("Main Camera").AddComponent<Camera>();
                     }
-                    screenCamera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -10);
+                    screenCamera.transform.position = new Vector3(0, 0, -10);
                 }
                 return screenCamera;
             }

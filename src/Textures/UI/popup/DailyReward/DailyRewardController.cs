@@ -5,8 +5,8 @@ namespace Textures.UI.popup.DailyReward
 {
     /// <summary>
     /// Opens the daily calendar once a day after the tutorial and counts the claimed days under
-    /// KEY_COUNT_DAY (the last claimed day's index, -1 for none). After the last day the calendar
-    /// starts again from day 1.
+    /// KEY_COUNT_DAY (the last claimed day's index, -1 for none). Once the last day is claimed the
+    /// calendar no longer opens.
     /// </summary>
     public class DailyRewardController : Singleton<DailyRewardController>
     {
@@ -20,12 +20,9 @@ namespace Textures.UI.popup.DailyReward
 
         private void Start()
         {
-            if (TutorialManager.instance.TutorialDone && PlayerPrefs.GetString(Last_Claim_Date_Key, "") != Today)
+            if (TutorialManager.instance.TutorialDone && PlayerPrefs.GetString(Last_Claim_Date_Key, "") != Today
+                && PlayerPrefs.GetInt(Count_Day_Key, -1) < dailyRewardManager.dailyRewardData.listDaily.Count - 1)
             {
-                if (PlayerPrefs.GetInt(Count_Day_Key, -1) >= dailyRewardManager.dailyRewardData.listDaily.Count - 1)
-                {
-                    PlayerPrefs.SetInt(Count_Day_Key, -1);
-                }
                 isShowDaily = true;
                 dailyRewardManager.Show();
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -45,6 +46,10 @@ namespace Tests
             return parts[n + 1].Split("\n> ")[0];
         }
 
+        /// <summary>How full a booster's activator bar was at the first `show Activators`.</summary>
+        private static double Fill(string output, string booster) =>
+            double.Parse(Regex.Match(After(output, "show Activators"), booster + "Activator/progressImage fill=([0-9.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+
         [Fact]
         public void BoostersRunWithEffectsAndSoundThenRechargeAndAreReadyAgain()
         {
@@ -66,6 +71,8 @@ namespace Tests
                 Assert.Contains(booster + "Particle/particle [particles]", running);
                 Assert.Matches(booster + "Activator/progressImage fill=0\\.[0-9]", After(output, "show Activators"));
             }
+            // The bars fill as the runs pass: Anti Bug's, the first, is the fullest.
+            Assert.True(Fill(output, "AntiBug") > Fill(output, "BeLikeBee"));
             // All ended: effects gone, the buttons still recharging; later all ready again.
             string ended = After(output, "show Home/Boosters", 1);
             Assert.DoesNotContain("[particles]", ended);
@@ -120,7 +127,7 @@ namespace Tests
         public void X2BadgeSlidesInAfterItsDelayAndItsVideoRunsABoosterDoubled()
         {
             var (output, err) = HostRun.Play("wait 6; where X2Badge; wait 124; where X2Badge; show X2Badge; click X2Badge; wait 0.5; show Popups; "
-                + "where X2Badge; click YesButton; wait 8; show Activators; wait 13; where X2Badge; click X2Badge; wait 0.5; click NoButton; wait 0.5; show Popups",
+                + "where X2Badge; click YesButton; wait 8; show Activators; show Home/Boosters; wait 13; where X2Badge; click X2Badge; wait 0.5; click NoButton; wait 0.5; show Popups",
                 SavedGame(1, false, "100"));
 
             const string hidden = "Home/X2Booster/X2Badge at (1240.00, 1632.00)";
@@ -133,6 +140,8 @@ namespace Tests
             Assert.Contains("[analytics] WATCH_VIDEO_X2_BOOSTER", err);
             // 8 s on, a single run (5 to 7 s) is over; the doubled one still shows its bar.
             Assert.Matches("Activators/(MiracleRain|AntiBug|BeLikeBee)Activator/progressImage", After(output, "show Activators"));
+            // Its button shows the recharge that the prize run started.
+            Assert.Single(Regex.Matches(After(output, "show Home/Boosters"), "Button \\[button, cannot tap\\] sprite=remainingSprite"));
             // Back 20 s after the tap; no closes the popup.
             Assert.Contains(shown, After(output, "where X2Badge", 3));
             Assert.DoesNotContain("X2BoosterPopup", After(output, "show Popups", 1));

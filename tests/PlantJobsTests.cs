@@ -19,16 +19,16 @@ namespace Tests
 
         /// <summary>
         /// A saved game past the tutorial: the coins, the level and its oxygen, an oak grown at
-        /// oakLevel on the floor plot's first slot, the first plots unlocked, and remote config
-        /// values when given.
+        /// oakLevel on the floor plot's first slot (unless oakOnBoard is false), the first plots
+        /// unlocked, and remote config values when given.
         /// </summary>
-        private static string SavedGame(double coins, int level, double oxigen, int oakLevel, int unlockedPlots = 1, object remoteConfig = null)
+        private static string SavedGame(double coins, int level, double oxigen, int oakLevel, int unlockedPlots = 1, object remoteConfig = null, bool oakOnBoard = true)
         {
             string folder = HostRun.NewDataFolder();
             var board = new Dictionary<string, string>();
             for (int i = 0; i < unlockedPlots; i++)
             {
-                var slots = i == 0 ? new[] { new { key = "oak", seed = 1, bug = false } } : new object[0];
+                var slots = i == 0 && oakOnBoard ? new[] { new { key = "oak", seed = 1, bug = false } } : new object[0];
                 board[i.ToString()] = JsonConvert.SerializeObject(new { unLocked = true, showUnlockVideoButton = true, slots });
             }
             string oak = JsonConvert.SerializeObject(new { level = oakLevel, seed = 1, plantting = false, collectCard = 0, giftTreeActive = false, indexShowUI = 0, showUnlockVideoButton = true });
@@ -83,7 +83,8 @@ namespace Tests
             Assert.Contains(Row + "PlantButton/unlockLevelText text=\"Plant at \\nLv.3\"", shows[1]);
             Assert.Equal(3, Count(shows[2], "PlantHereButton \\[button\\]"));
             Assert.Matches("plantWaitting/progressText text=\"00:00:0[1-4]\"", shows[3]);
-            Assert.Matches("plantWaitting/progressImage fill=0\\.[1-9]", shows[3]);
+            // The bar fills as the time passes.
+            Assert.Matches("plantWaitting/progressImage fill=0\\.[1-4]", shows[3]);
             Assert.Contains("Slot0/PlantTreeView/skeletonGraphicObj skeleton=oak_1", shows[4]);
             Assert.DoesNotContain("plantWaitting", shows[4]);
         }
@@ -137,13 +138,36 @@ namespace Tests
         public void TheRatePopupWaitsUntilTheLevelIsAboveItsThreshold()
         {
             var rate = new { KEY_PERCENT_SHOW_POPUP_RATE = 100, KEY_STEP_RATE = 1, KEY_LEVEL_ALLOW_SHOW_POPUP_RATE = 5 };
-            var (output, _) = HostRun.Play("wait 6.5; show TopBanner/LevelText; show Popups; wait 9; show TopBanner/LevelText; show Popups",
-                SavedGame(0, 4, 160, 40, 1, rate));
+            var (output, err) = HostRun.Play("wait 6.5; show TopBanner/LevelText; show Popups; wait 9; show TopBanner/LevelText; show Popups; " +
+                "click RateButton; wait 10; show TopBanner/LevelText; show Popups", SavedGame(0, 4, 160, 40, 1, rate));
             var shows = Shows(output);
             Assert.Contains("Level 5", shows[0]);
             Assert.DoesNotContain("RatePopup", shows[1]);
             Assert.Contains("Level 6", shows[2]);
             Assert.Contains("RatePopup(Clone)", shows[3]);
+            // Once rated, a level-up asks no more.
+            Assert.Contains("[url] https://play.google.com/store/apps/details?id=", err);
+            Assert.Contains("Level 7", shows[4]);
+            Assert.DoesNotContain("RatePopup", shows[5]);
+        }
+
+        [Fact]
+        public void ALevelReachedOpensItsBonusWhoseVideoGivesOctusOnceAndTheNextTreeOffersItsVideos()
+        {
+            var (output, err) = HostRun.Play("wait 6; show Popups; click TreeTabButton; wait 1; show TreeTabContent; click RewardTreeButton; wait 2.5; " +
+                "show Popups; click LevelUpBonusPopup(Clone)/ClaimButton; wait 3; show TopBanner/Coin; show Popups", SavedGame(0, 7, 850, 20));
+            var shows = Shows(output);
+            // 300 s of the oak's 20 a second.
+            Assert.Contains("LevelUpBonusPopup(Clone)/levelText text=\"LEVEL 8\"", shows[0]);
+            Assert.Contains("LevelUpBonusPopup(Clone)/bonusText text=\"6K\"", shows[0]);
+            Assert.Contains("LevelUpBonusPopup(Clone)/RewardTreeButton [button]", shows[0]);
+            Assert.Contains(Row + "UnlockVideoButton/unlockVideoText text=\"0/2\"", shows[1]);
+            Assert.Contains("[analytics] WATCH_VIDEO_LEVEL_UP_TREE", err);
+            Assert.Contains("[error] Activate OCTUS", err);
+            Assert.Contains("LevelUpBonusPopup(Clone)/bonusText text=\"6K\"", shows[2]);
+            Assert.DoesNotContain("RewardTreeButton", shows[2]);
+            Assert.True(Coins(shows[3]) >= 6000);
+            Assert.DoesNotContain("LevelUpBonusPopup", shows[4]);
         }
 
         [Fact]
@@ -183,15 +207,18 @@ namespace Tests
         [Fact]
         public void ALockedPlotShowsItsLevelOrCostAndUnlocksWithCoinsIntoSlots()
         {
+            // The remote board price is the data's full price; with no tree, the coins stay put.
             var (output, _) = HostRun.Play("wait 6; show Board; click UnlockButton; show Board; wait 2.5; show Board; " +
-                "click TreeTabButton; wait 1; click PlantButton; wait 1; show Board", SavedGame(500, 3, 0, 20));
+                "click TreeTabButton; wait 1; click PlantButton; wait 1; show Board",
+                SavedGame(500, 3, 0, 20, 1, new { GameBalancingUpgradesPricesMultiplayerForBoard = 1 }, false));
             var shows = Shows(output);
-            Assert.Contains("requireLevelText text=\"Unlock\\nwith\\n250\"", shows[0]);
+            Assert.Contains("requireLevelText text=\"Unlock\\nwith\\n500\"", shows[0]);
             Assert.Contains("lockObject sprite=canUnlockSprite", shows[0]);
             Assert.Contains("requireLevelText text=\"Unlock\\nat\\nlevel 4\"", shows[0]);
             Assert.Contains("lockObjectAnim anim=activeLockAnim", shows[1]);
-            Assert.DoesNotContain("Unlock\\nwith\\n250\"", shows[2]);
-            Assert.Equal(5, Count(shows[3], "PlantHereButton \\[button\\]"));
+            Assert.DoesNotContain("Unlock\\nwith\\n500\"", shows[2]);
+            Assert.DoesNotContain("UnlockButton", shows[2]);
+            Assert.Equal(6, Count(shows[3], "PlantHereButton \\[button\\]"));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -157,32 +158,42 @@ namespace Tests
             string upgraded = After(output, "show SpecialTreeTabContent", 1);
             Assert.Contains("nameText text=\"SUNNY\"", upgraded);
             Assert.Contains("LV.</color>2", upgraded);
+            // The unlocked row's seed count hides with its icon.
+            Assert.Equal(new[] { "2", "1", "0" }, Regex.Matches(upgraded, "cardText text=\"(\\d+)\"").Select(m => m.Groups[1].Value));
             Assert.Contains("SpecialInformationPopup(Clone)/descriptionText", After(output, "show Popups"));
         }
 
         [Fact]
-        public void DailyCalendarStartsAgainAfterDayFourteenPaysDoubleCoinsByVideoAndOpensOnceADay()
+        public void DailyCalendarPaysDoubleCoinsByVideoOpensOnceADayAndNotAfterItsLastDay()
         {
             string data = SavedGame(prefs =>
             {
-                prefs["KEY_COUNT_DAY"] = 13;
+                prefs["KEY_COUNT_DAY"] = 1;
                 prefs["KEY_LAST_DAILY_CLAIM_DATE"] = Yesterday;
             });
             var (output, err) = HostRun.Play("wait 6; show DailyReward; click ClaimX2Button; wait 1; show Popups; wait 5", data);
 
             string calendar = After(output, "show DailyReward");
-            Assert.Contains("Grid/Day1/lock", calendar);
-            Assert.Contains("Grid/Day1/claimed sprite=claimed", calendar);
-            Assert.DoesNotContain("Grid/Day2/claimed", calendar);
-            Assert.DoesNotContain("Grid/Day14/claimed", calendar);
+            Assert.Contains("Grid/Day2/claimed sprite=claimed", calendar);
+            Assert.Contains("Grid/Day3/lock", calendar);
+            Assert.DoesNotContain("Grid/Day4/claimed", calendar);
             Assert.Contains("rewardedVideo' shown", err);
-            Assert.Contains("DailyRewardPopup(Clone)/goldDescriptionContainer/goldRewardText text=\"500\"", After(output, "show Popups"));
-            Assert.Contains("[analytics] DAILY_REWARD_DAY_1", err);
-            Assert.InRange(Money(data), 1000, 1100);
-            Assert.Equal(0, (int)Saved(data)["KEY_COUNT_DAY"]);
+            Assert.Contains("DailyRewardPopup(Clone)/goldDescriptionContainer/goldRewardText text=\"1K\"", After(output, "show Popups"));
+            Assert.Contains("[analytics] DAILY_REWARD_DAY_3", err);
+            Assert.InRange(Money(data), 2000, 2100);
+            Assert.Equal(2, (int)Saved(data)["KEY_COUNT_DAY"]);
 
             var (again, _) = HostRun.Play("wait 6; show Home", data);
             Assert.DoesNotContain("DailyReward/Grid", again);
+
+            // Day 14 claimed: the calendar is done and opens no more.
+            JObject prefs = Saved(data);
+            prefs["KEY_COUNT_DAY"] = 13;
+            prefs["KEY_LAST_DAILY_CLAIM_DATE"] = Yesterday;
+            File.WriteAllText(Path.Combine(data, "playerprefs.json"), prefs.ToString());
+            var (done, _) = HostRun.Play("wait 6; show Home", data);
+            Assert.DoesNotContain("DailyReward/Grid", done);
+            Assert.Equal(13, (int)Saved(data)["KEY_COUNT_DAY"]);
         }
 
         [Fact]
@@ -211,13 +222,15 @@ namespace Tests
             // The remote config shortens the bird's waits (its start delay is two minutes).
             File.WriteAllText(Path.Combine(data, "remote_config.json"),
                 "{\"Bird_Fly_Game_Config\":{\"birdStartDelay\":4,\"birdTotalSpeed\":7,\"birdTimeRestart\":4,\"birdNewTimeRestart\":4}}");
-            var (output, err) = HostRun.Play("wait 9; tap Bird; wait 0.3; show BirdFly/BirdFlyBox; wait 2.5; where BirdFlyBox; where birdChildFlyTargetPos; "
+            var (output, err) = HostRun.Play("wait 10.5; tap Bird; wait 0.3; show BirdFly/BirdFlyBox; wait 2.5; where BirdFlyBox; where birdChildFlyTargetPos; "
                 + "wait 2.5; show Popups; click ClaimX2Button; wait 3; show Boosters; wait 5", data);
 
             Assert.Contains("[analytics] TAP_BIRD", err);
             Assert.Contains("anim=fallingAnim", After(output, "show BirdFly/BirdFlyBox"));
             string box = Regex.Match(After(output, "where BirdFlyBox"), "at \\(.*\\)").Value;
             Assert.Equal(Regex.Match(After(output, "where birdChildFlyTargetPos"), ", .*\\)").Value, Regex.Match(box, ", .*\\)").Value);
+            // The bird was tapped on the screen, so its box falls on it.
+            Assert.InRange(double.Parse(Regex.Match(box, "\\((-?[0-9.]+),").Groups[1].Value, CultureInfo.InvariantCulture), 0, 1080);
             string popup = After(output, "show Popups");
             Assert.Contains("SpinRewardPopup(Clone)/ClaimX2Button", popup);
             if (popup.Contains("goldRewardText text=\"600\""))

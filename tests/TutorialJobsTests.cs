@@ -73,6 +73,7 @@ namespace Tests
             "TapToActiveBooster | MiracleRainButton | PowerUp",
             "LookYourBoosterIsActive | * | PowerUp",
             "UpgradeBooster | PowerUpRow0 | PowerUp",
+            "UpgradeBooster | PowerUpRow0 | PowerUp",
             "UpgradeBooster |  | Tree,PowerUp,Spin,SpecialTree",
             "- |  | Tree,PowerUp,Spin,SpecialTree",
         };
@@ -98,9 +99,12 @@ namespace Tests
                 "click SpinTabButton; wait 1.5; show; click SpinButton; wait 5; click ClaimButton; wait 2; show; " +
                 "click SpecialTreeTabButton; wait 1.5; show; click ContinueButton; wait 1.5; show; " +
                 "click PowerUpTabButton; wait 1.5; show; click MiracleRainButton; wait 1; show; click ContinueButton; wait 1; show; " +
-                "click PowerUpRow0/UpgradeButton; wait 1; show; click ContinueButton; wait 1.5; show", data);
+                "click PowerUpRow0/UpgradeButton; wait 1; show; wait 35; click PowerUpRow0/UpgradeButton; wait 1; show; click ContinueButton; wait 1.5; show", data);
             Assert.DoesNotContain("[exception]", err);
             Assert.Equal(Steps, Shows(output).Select((shown, i) => Seen(shown, !Steps[i].Contains("*"))).ToArray());
+            // The booster upgrade waits for its cost, then the step ends on a real upgrade.
+            Assert.Contains("PowerUpRow0/UpgradeButton cannot be tapped", output);
+            Assert.Contains("PowerUpRow0/levelText text=\"<color=#FFCA7E>Lv.</color>2\"", Shows(output)[^2]);
             Assert.Equal(1, (int)Prefs(data)["Tutorial_Done_Key"]);
         }
 

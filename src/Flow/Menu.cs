@@ -82,8 +82,7 @@ public class Menu : BaseScene
         levelText.text = "Level " + level;
         if (TutorialManager.instance.TutorialDone)
         {
-            double bonus = LevelManager.Instance.LevelData.LevelUpBonus;
-            OpenPopup<LevelUpBonusPopUp>("Popups/LevelUpBonusPopup", popup => popup.OnOpen(bonus));
+            OpenPopup<LevelUpBonusPopUp>("Popups/LevelUpBonusPopup", popup => popup.OnOpen(LevelManager.Instance.LevelData.LevelUpBonus));
         }
         if (PlayerPrefsX.GetBool(RateController.Rate_Show_Key, true))
         {

@@ -166,7 +166,7 @@ namespace Tests
             Assert.Contains("[error] Activate OCTUS", err);
             Assert.Contains("LevelUpBonusPopup(Clone)/bonusText text=\"6K\"", shows[2]);
             Assert.DoesNotContain("RewardTreeButton", shows[2]);
-            Assert.True(Coins(shows[3]) >= 6000);
+            Assert.Matches("CoinText text=\"6\\.[0-9]+K\"", shows[3]);
             Assert.DoesNotContain("LevelUpBonusPopup", shows[4]);
         }
 
@@ -213,7 +213,7 @@ namespace Tests
                 SavedGame(500, 3, 0, 20, 1, new { GameBalancingUpgradesPricesMultiplayerForBoard = 1 }, false));
             var shows = Shows(output);
             Assert.Contains("requireLevelText text=\"Unlock\\nwith\\n500\"", shows[0]);
-            Assert.Contains("lockObject sprite=canUnlockSprite", shows[0]);
+            Assert.Contains("BoardItemView(Clone)/UnlockButton [button]", shows[0]);
             Assert.Contains("requireLevelText text=\"Unlock\\nat\\nlevel 4\"", shows[0]);
             Assert.Contains("lockObjectAnim anim=activeLockAnim", shows[1]);
             Assert.DoesNotContain("Unlock\\nwith\\n500\"", shows[2]);

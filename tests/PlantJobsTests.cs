@@ -210,7 +210,7 @@ namespace Tests
             // The remote board price is the data's full price; with no tree, the coins stay put.
             var (output, _) = HostRun.Play("wait 6; show Board; click UnlockButton; show Board; wait 2.5; show Board; " +
                 "click TreeTabButton; wait 1; click PlantButton; wait 1; show Board",
-                SavedGame(500, 3, 0, 20, 1, new { GameBalancingUpgradesPricesMultiplayerForBoard = 1 }, false));
+                SavedGame(700, 3, 0, 20, 1, new { GameBalancingUpgradesPricesMultiplayerForBoard = 1 }, false));
             var shows = Shows(output);
             Assert.Contains("requireLevelText text=\"Unlock\\nwith\\n500\"", shows[0]);
             Assert.Contains("BoardItemView(Clone)/UnlockButton [button]", shows[0]);

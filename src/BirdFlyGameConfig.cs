@@ -38,7 +38,7 @@ public class BirdFlyGameConfig : ScriptableObject
         data.birdTotalSpeed = birdTotalSpeed;
         data.birdStartDelay = birdStartDelay;
         data.birdXnValue = birdXnValue;
-        Debug.LogError(JsonUtility.ToJson(this));
+        Debug.LogError(JsonUtility.ToJson(data));
     }
 
     public static string Firebase_Bird_Fly_Game_Config_Key = "Bird_Fly_Game_Config";

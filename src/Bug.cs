@@ -171,6 +171,7 @@ public class Bug : MonoBehaviour
         animState = BugAnimState.Died;
         childAvatar.transform.DOKill();
         childAvatar.DOKill();
+        skeletonGraphic.DOKill();
         childAvatar.transform.localRotation = Quaternion.identity;
         plantTreeView = null;
         ObjectPoolManager.instance._Pool["Bug"].DeSpawn(gameObject);

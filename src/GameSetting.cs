@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -93,10 +94,11 @@ public class GameSetting
     public static double GetCoin()
     {
         double coin = 0;
-        // The balance is stored as a string because PlayerPrefs has no double type; ToString and
-        // TryParse both use the current culture, so a saved value can fail to parse when the
-        // device culture changes.
-        if (double.TryParse(PlayerPrefs.GetString(Key_Money, "0"), out coin))
+        // The balance is stored as a string because PlayerPrefs has no double type. It is written
+        // in the invariant culture, so a change of device culture does not misread it; a balance
+        // saved earlier in the device's own culture still reads in that culture.
+        string money = PlayerPrefs.GetString(Key_Money, "0");
+        if (double.TryParse(money, NumberStyles.Float, CultureInfo.InvariantCulture, out coin) || double.TryParse(money, out coin))
         {
             return coin;
         }
@@ -113,7 +115,7 @@ public class GameSetting
     {
         // Default double.ToString can drop precision for very large values, so a reloaded balance
         // may differ slightly from the saved one.
-        PlayerPrefs.SetString(Key_Money, coin.ToString());
+        PlayerPrefs.SetString(Key_Money, coin.ToString(CultureInfo.InvariantCulture));
     }
 
     public static bool SoundEnable

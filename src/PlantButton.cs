@@ -93,6 +93,7 @@ public class PlantButton : MonoBehaviour
 
             // Example: plantLevel 12 shows "Plant at" and "Lv.12" on a second line.
             unlockLevelText.text = "Plant at \nLv." + plantLevel;
+            unlockLevelText.color = canNotUnlockColor;
             return;
         }
         // Level reached: the cost is shown, dimmed, in the cannot-unlock colour.
@@ -112,6 +113,7 @@ public class PlantButton : MonoBehaviour
 
             string cost = plantCost.ToCurrency();
             plantCostText.text = cost;
+            thisImage.sprite = plantWithCostNotEqualZeroSprite;
 
             return;
         }

@@ -332,7 +332,7 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
 
     public void DeActivateAntiBug()
     {
-        if (!slot.Looked && slot.PlantTree.bug)
+        if (!slot.Looked && slot.PlantTree.bug && bug == null)
         {
             SpawnBug();
         }
@@ -396,7 +396,7 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
         }
         // Once a bug is on the tree, the pending countdown is dropped. A new one starts only when
         // the bug dies.
-        bugTimer.Invalidate();
+        bugTimer?.Invalidate();
         bugTimer = null;
     }
 

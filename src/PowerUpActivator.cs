@@ -78,7 +78,8 @@ public class PowerUpActivator : MonoBehaviour
         // overlay.
         if(TutorialManager.instance != null && TutorialManager.instance.CurrentTutorialStep != null && TutorialManager.instance.CurrentTutorialStep.type == TutorialType.LookYourBoosterIsActive)
         {
-            Canvas canvas = gameObject.AddComponent<Canvas>();
+            Canvas canvas = gameObject.GetComponent<Canvas>();
+            if (canvas == null) canvas = gameObject.AddComponent<Canvas>();
             canvas.overrideSorting = true;
             canvas.sortingLayerName = "Tutorial";
             canvas.sortingOrder = 1;

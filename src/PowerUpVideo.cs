@@ -28,6 +28,8 @@ public class PowerUpVideo : MonoBehaviour
     {
         if (PowerUpManager.Instance.AllPowerupRemaining)
         {
+            // A pulse already running is kept.
+            if (tween != null && tween.IsActive()) return;
             // Builds a sequence of 6 yoyo scale steps, each 0.2 seconds, then a 2 second pause,
             // repeated without end.
             tween = DOTween.Sequence();

@@ -407,9 +407,10 @@ public class SoundManager : MonoBehaviour
             coFadeBoosterSound = null;
         }
         // Stops without a fade. Clearing the clip makes the next booster start immediately,
-        // without a cross-fade.
+        // without a cross-fade, so a stopped fade's volume is put back.
         boosterAudioSource.Stop();
         boosterAudioSource.clip = null;
+        boosterAudioSource.volume = volSound;
     }
     AudioSource PlayClipAt(AudioClip clip, Vector3 pos, float vol)
     {

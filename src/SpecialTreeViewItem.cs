@@ -175,9 +175,11 @@ public class SpecialTreeViewItem : MonoBehaviour
 
         string text = "";
 
+        this.giftTreeSeedLockedText.gameObject.SetActive(false);
         if (!tree.Unlocked)
         {
-
+            this.cardIcon.SetActive(true);
+            this.descriptionlockedText.gameObject.SetActive(true);
             this.dpsContainer.SetActive(false);
             this.levelText.gameObject.SetActive(false);
             this.descriptionlockedText.text = "Collect <color=#FFFED7>" + tree.cardRequire.ToString() + "</color> pieces to unlock";
@@ -413,14 +415,14 @@ public class SpecialTreeViewItem : MonoBehaviour
     }
     /// <summary>
     /// Locked rows do not depend on coins, so they are not redrawn here; the x10 check runs only
-    /// while that button is already visible.
+    /// while the row is shown.
     /// </summary>
     public void OnCoinChanged(double coin)
     {
         if (tree.Unlocked)
         {
             UpdateUI();
-            if (x10Button.gameObject.activeInHierarchy)
+            if (gameObject.activeInHierarchy)
             {
                 CheckX10();
             }

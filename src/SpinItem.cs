@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class SpinItem : MonoBehaviour
+public class SpinItem
 {
 	public SpinType type;
 	/// <summary>

@@ -26,14 +26,14 @@ public class Tab : MonoBehaviour
     {
         get
         {
-            return anchorsUpgradePos.transform.TransformPoint(anchorsUpgradePos.transform.position);
+            return anchorsUpgradePos.transform.position;
         }
     }
     public Vector3 BugTutorialPos
     {
         get
         {
-            return anchorsShowBugTutorialPos.transform.TransformPoint(anchorsShowBugTutorialPos.transform.position);
+            return anchorsShowBugTutorialPos.transform.position;
         }
     }
 
@@ -90,6 +90,7 @@ public class Tab : MonoBehaviour
         // Captured in Awake, before any banner shift, so each banner offset is added to the
         // unshifted position instead of piling up.
         anchoredPositionOrigin = thisRect.anchoredPosition;
+        entryPos = anchoredPositionOrigin;
     }
 
     void Start()

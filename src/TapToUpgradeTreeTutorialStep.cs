@@ -98,8 +98,8 @@ public class TapToUpgradeTreeTutorialStep : TutorialStep
             DestroyImmediate(firstTreeObj.GetComponent<Canvas>());
         }
 
-        // Throws if NextStep never ran, because firstPlantTreeObj is then null.
-        firstPlantTreeObj.GetComponentInChildren<PlantTreeView>().bugTutorialShowByThis = false;
+        // Only a planted tree that NextStep lifted has its flag to clear.
+        if (firstPlantTreeObj != null) firstPlantTreeObj.GetComponentInChildren<PlantTreeView>().bugTutorialShowByThis = false;
         firstPlantTreeObj = null;
     }
 

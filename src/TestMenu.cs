@@ -52,19 +52,19 @@ public class TestMenu : MonoBehaviour
 
     public void OnClickAddCoinButton()
     {
-        double coinToAdd = double.Parse(coinInputField.text);
+        if (!double.TryParse(coinInputField.text, out double coinToAdd)) return;
         GameController.instance.AddCoin(coinToAdd);
     }
 
     public void OnClickSpendCoinButton()
     {
-        double coinToSpend = double.Parse(coinInputField.text);
+        if (!double.TryParse(coinInputField.text, out double coinToSpend)) return;
         GameController.instance.SpendCoin(coinToSpend);
     }
 
     public void OnClickAddLevelButton()
     {
-        int levelToAdd = int.Parse(levelInputField.text);
+        if (!int.TryParse(levelInputField.text, out int levelToAdd)) return;
         LevelManager.Instance.UpgradeToLevel(levelToAdd);
     }
 

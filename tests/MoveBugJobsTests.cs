@@ -160,6 +160,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ATreeBoxedWhileItsDeadBugFadesHandsTheBugBackToThePoolOnce()
+        {
+            string data = SavedGame("{\"PERCENT_TREE_HAS_BUG\":100,\"BUG_TIMER_REMAINING\":4,\"TOTAL_TAP_REMOVE_BUG\":3,"
+                + "\"GameBalancingUpgradesTimeMultiplayer\":0.1}", ("oak", 3));
+            var (output, err) = HostRun.Play(PlantPine + "wait 10.5; tap Slot1/PlantTreeView; tap Slot1/PlantTreeView; wait 0.2; tap Slot1/PlantTreeView; "
+                + "wait 3.8; show Slot1/PlantTreeView/Bug; click MoverButton; drag Slot1/PlantTreeView BoxTreeButton; wait 2.5", data);
+            Assert.Contains("Bug/childAvatar/childOfChildAvatar anim=diedAnim", output);
+            Assert.DoesNotContain("does not exist in active list", err);
+        }
+
+        [Fact]
         public void WhenTheChanceMissesNoBugLandsAndTheCountdownStartsAgain()
         {
             string data = SavedGame("{\"PERCENT_TREE_HAS_BUG\":0,\"BUG_TIMER_REMAINING\":1,\"GameBalancingUpgradesTimeMultiplayer\":0.1}", ("oak", 3));

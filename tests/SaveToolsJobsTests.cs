@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -87,6 +88,26 @@ namespace Tests
             Assert.Equal(0, GameSetting.GetCoin());
             Frames(2, 1f);
             Assert.Equal(25, GameSetting.GetCoin());
+        }
+
+        [Fact]
+        public void CoinsSavedUnderOneCultureReadTheSameUnderAnother()
+        {
+            InProcess();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                GameSetting.SetCoin(1234.5);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal(1234.5, GameSetting.GetCoin());
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(1234.5, GameSetting.GetCoin());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         // ------------------------------------------------------------------ 26 remote config and analytics

@@ -164,6 +164,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AnUnlockedSpecialRowOffersTenUpgradesOnceTheCoinsPayForThem()
+        {
+            string data = SavedGame(prefs =>
+            {
+                ((JObject)prefs["KEY_TreeData"])["sunny"] = Tree(1);
+                prefs["Key_Money"] = "100000";
+            });
+            var (output, _) = HostRun.Play("wait 6; click SpecialTreeTabButton; wait 3; show SpecialTreeTabContent", data);
+            Assert.Contains("UpgradeX10Button/upgradeMultiTittle text=\"x10\"", output);
+        }
+
+        [Fact]
         public void DailyCalendarPaysDoubleCoinsByVideoOpensOnceADayAndNotAfterItsLastDay()
         {
             string data = SavedGame(prefs =>

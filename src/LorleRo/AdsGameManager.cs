@@ -70,11 +70,19 @@ namespace LorleRo {
       string gameId = "";
       AdNetwork adParam = new AdNetwork ();
       adParam.nameAdNetwork = "AdMob";
+#if UNITY_IOS
+      appId = ADMOB_APP_ID_IOS;
+      gameId = UNITY_GAME_ID_IOS;
+      adParam.banner = ADMOB_BANNER_ID_IOS;
+      adParam.interstitial = ADMOB_INTERSTITIAL_ID_IOS;
+      adParam.video = ADMOB_REWARDVIDEO_ID_IOS;
+#else
       appId = ADMOB_APP_ID_ANDROID;
       gameId = UNITY_GAME_ID_ANDROID;
       adParam.banner = ADMOB_BANNER_ID_ANDROID;
       adParam.interstitial = ADMOB_INTERSTITIAL_ID_ADROID;
       adParam.video = ADMOB_REWARDVIDEO_ID_ADROID;
+#endif
       // Both networks are created before the purchase check, because reward videos load either
       // way.
       _adMobAds = new AdMobAds (this, appId, adParam, this);
@@ -312,6 +320,8 @@ namespace LorleRo {
         }
 
       }
+      // Neither network has a video ready.
+      _onWatchVideoFailed?.Invoke ();
     }
 
     public bool IsVideoReady () {

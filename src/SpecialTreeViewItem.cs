@@ -178,6 +178,7 @@ public class SpecialTreeViewItem : MonoBehaviour
         this.giftTreeSeedLockedText.gameObject.SetActive(false);
         if (!tree.Unlocked)
         {
+
             this.cardIcon.SetActive(true);
             this.descriptionlockedText.gameObject.SetActive(true);
             this.dpsContainer.SetActive(false);

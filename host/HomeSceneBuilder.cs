@@ -71,8 +71,7 @@ namespace Host
                 strip.sprite = new Sprite { name = "backgroundStrip" };
                 strip.rectTransform.anchoredPosition = new Vector2(0, 600 * i);
             }
-            Wire.Child<OptimizeManager>(managers, "OptimizeManager").gameObject.GetComponent<OptimizeManager>();
-            Wire.Set(managers.transform.Find("OptimizeManager").GetComponent<OptimizeManager>(), "boardObj", board);
+            Wire.Set(Wire.Child<OptimizeManager>(managers, "OptimizeManager"), "boardObj", board);
 
             GameObject ui = Wire.Screen("Home");
             CanvasScaler scaler = ui.AddComponent<CanvasScaler>();

@@ -3,11 +3,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -85,21 +83,6 @@ namespace UnityEngine
             Action load = sceneToLoad;
             sceneToLoad = null;
             load?.Invoke();
-        }
-
-        /// <summary>Runs frames in real time at about 30 a second.</summary>
-        public static void Run(float seconds)
-        {
-            var clock = Stopwatch.StartNew();
-            double last = 0;
-            while (last < seconds && !HasQuit)
-            {
-                int wait = (int)((last + 1 / 30.0 - clock.Elapsed.TotalSeconds) * 1000);
-                if (wait > 0) Thread.Sleep(wait);
-                double now = clock.Elapsed.TotalSeconds;
-                Tick((float)(now - last));
-                last = now;
-            }
         }
 
         public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);

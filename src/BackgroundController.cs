@@ -12,7 +12,7 @@ public class BackgroundController : MonoBehaviour
     {
         // Only theme 0 (day) and theme 1 (night) change anything. Any other value leaves both
         // objects and the music untouched.
-        EventDispacher<int>.AddListener("Theme_Changed", OnChangedTheme);
+        EventDispacher<int>.AddListener(EventName.Theme_Changed, OnChangedTheme);
         var currentTheme = GameSetting.CurrentTheme;
         // At start, theme 2 keeps the scene's own day/night state until a Theme_Changed event
         // arrives.
@@ -22,7 +22,7 @@ public class BackgroundController : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventDispacher<int>.RemoveListener("Theme_Changed", OnChangedTheme);
+        EventDispacher<int>.RemoveListener(EventName.Theme_Changed, OnChangedTheme);
     }
 
     private void OnChangedTheme(int newTheme)

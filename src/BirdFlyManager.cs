@@ -154,8 +154,7 @@ public class BirdFlyManager : MonoBehaviour
         birdSkeleton.Skeleton.FlipX = isRight;
         birdSkeleton.AnimationState.SetAnimation(0, flyingAnim, true);
         SoundManager.instance.PlayBirdFlyBackgroundSound();
-        string key = "BIRD_IS_SHOW";
-        MyFirebase.Instance.SendLogEvent(key);
+        MyFirebase.Instance.SendLogEvent(FirebaseEventName.BIRD_IS_SHOW);
     }
 
     private void Update()
@@ -207,9 +206,7 @@ public class BirdFlyManager : MonoBehaviour
 
         // Sorting by weight puts the smallest weights first; RandomItem then walks them in that
         // order.
-        var birdFlyItems = birdFlyData.BirdFlyItem.OrderBy(item => item.weight).ToList();
-
-        var birdFlyItemOrderByWeight = birdFlyItems;
+        var birdFlyItemOrderByWeight = birdFlyData.BirdFlyItem.OrderBy(item => item.weight).ToList();
         var probs = new int[birdFlyItemOrderByWeight.Count];
 
         for (var i = 0; i < birdFlyItemOrderByWeight.Count; i++)
@@ -217,13 +214,10 @@ public class BirdFlyManager : MonoBehaviour
             probs[i] = birdFlyItemOrderByWeight[i].weight;
         }
 
-        var temp = RandomItem(probs);
-        var indexResult = birdFlyItemOrderByWeight[temp];
-        currentItem = indexResult;
+        currentItem = birdFlyItemOrderByWeight[RandomItem(probs)];
         SetRewardData();
         FlyToTargetPosWhenTap();
-        string key = "TAP_BIRD";
-        MyFirebase.Instance.SendLogEvent(key);
+        MyFirebase.Instance.SendLogEvent(FirebaseEventName.TAP_BIRD);
         SoundManager.instance.PlayBirdFlyWhenByTap();
         SoundManager.instance.StopBirdFlyBackgroundSound();
     }
@@ -312,7 +306,7 @@ public class BirdFlyManager : MonoBehaviour
 
     public BirdFlyRewardItem GetRewardItem()
     {
-        var birdFlyReward = new BirdFlyRewardItem
+        return new BirdFlyRewardItem
         {
             rewardImage = currentItem.rewardImage,
             rewardTittle = currentItem.rewardTittle,
@@ -320,8 +314,6 @@ public class BirdFlyManager : MonoBehaviour
             rewardValue = currentItem.rewardValue,
             rewardType = currentItem.type
         };
-
-        return birdFlyReward;
     }
 
     public enum BirdState
@@ -370,34 +362,34 @@ public class BirdFlyManager : MonoBehaviour
             case BirdFlyType.Gold:
                 break;
             case BirdFlyType.ActiveMiracleRain:
-                var makeItRainIcon =
+                var makeItRainPowerUp =
                     PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(MiracleRainPowerUp)));
                 if (xnValue)
-                    makeItRainIcon.ActivateXn(xn);
+                    makeItRainPowerUp.ActivateXn(xn);
                 else
-                    makeItRainIcon.Activate(false);
+                    makeItRainPowerUp.Activate(false);
 
-                makeItRainIcon.StartWaiting();
+                makeItRainPowerUp.StartWaiting();
                 break;
             case BirdFlyType.ActiveBeLikeBee:
-                var beLikeBeeIcon =
+                var beLikeBeePowerUp =
                     PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(BeLikeBeePowerUp)));
                 if (xnValue)
-                    beLikeBeeIcon.ActivateXn(xn);
+                    beLikeBeePowerUp.ActivateXn(xn);
                 else
-                    beLikeBeeIcon.Activate(false);
+                    beLikeBeePowerUp.Activate(false);
 
-                beLikeBeeIcon.StartWaiting();
+                beLikeBeePowerUp.StartWaiting();
                 break;
             case BirdFlyType.ActiveAntiBug:
-                var antiBugIcon =
+                var antiBugPowerUp =
                     PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(AntiBugPowerUp)));
                 if (xnValue)
-                    antiBugIcon.ActivateXn(xn);
+                    antiBugPowerUp.ActivateXn(xn);
                 else
-                    antiBugIcon.Activate(false);
+                    antiBugPowerUp.Activate(false);
 
-                antiBugIcon.StartWaiting();
+                antiBugPowerUp.StartWaiting();
                 break;
         }
     }

@@ -30,12 +30,12 @@ public class BoardItemSlotView : MonoBehaviour
 
     private void Start()
     {
-        EventDispacher<int>.AddListener("Theme_Changed", OnThemeChanged);
+        EventDispacher<int>.AddListener(EventName.Theme_Changed, OnThemeChanged);
     }
 
     private void OnDestroy()
     {
-        EventDispacher<int>.RemoveListener("Theme_Changed", OnThemeChanged);
+        EventDispacher<int>.RemoveListener(EventName.Theme_Changed, OnThemeChanged);
     }
 
     public void Init(BoardItemSlot slot)
@@ -165,7 +165,7 @@ public class BoardItemSlotView : MonoBehaviour
         SoundManager.instance.PlaySoundButton();
         var plantTree = PlantManager.instance.PlantTree;
 
-        EventDispacher<string>.Dispatch("On_Start_Plant_Waitting", plantTree.tree.Key);
+        EventDispacher<string>.Dispatch(EventName.On_Start_Plant_Waitting, plantTree.tree.Key);
 
         slot.AddTree(plantTree);
         plantTreeView.SetData(slot);

@@ -101,8 +101,8 @@ public class BoardItemView : MonoBehaviour
 
     void Start()
     {
-        EventDispacher<int>.AddListener("On_Level_Changed", OnLevelChanged);
-        EventDispacher<double>.AddListener("On_Coin_Changed", OnCoinChanged);
+        EventDispacher<int>.AddListener(EventName.On_Level_Changed, OnLevelChanged);
+        EventDispacher<double>.AddListener(EventName.On_Coin_Changed, OnCoinChanged);
 
         if (!boardItem.UnLocked)
         {
@@ -114,8 +114,8 @@ public class BoardItemView : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventDispacher<int>.RemoveListener("On_Level_Changed", OnLevelChanged);
-        EventDispacher<double>.RemoveListener("On_Coin_Changed", OnCoinChanged);
+        EventDispacher<int>.RemoveListener(EventName.On_Level_Changed, OnLevelChanged);
+        EventDispacher<double>.RemoveListener(EventName.On_Coin_Changed, OnCoinChanged);
     }
 
     private void OnLevelChanged(int level)
@@ -203,8 +203,7 @@ public class BoardItemView : MonoBehaviour
         unlockWithVideoText.text = GameController.instance.BoardUnlockVideoCount.ToString() + "/" + boardItem.UnlockVideoCountRequire.ToString();
         // The 1.0f factors avoid integer division: 2 of 3 gives 0.667, not 0. Clamp01 caps the
         // fill at 1 when the count exceeds the requirement.
-        var rs = Mathf.Clamp01((GameController.instance.BoardUnlockVideoCount * 1.0f) / (boardItem.UnlockVideoCountRequire * 1.0f));
-        unlockWithVideoProgressImage.fillAmount = rs;
+        unlockWithVideoProgressImage.fillAmount = Mathf.Clamp01((GameController.instance.BoardUnlockVideoCount * 1.0f) / (boardItem.UnlockVideoCountRequire * 1.0f));
     }
 
     private void PlayLockAnimIdle()
@@ -304,7 +303,7 @@ public class BoardItemView : MonoBehaviour
             UpdateUI();
 
             isVideoUnlockBoardCompleted = false;
-            MyFirebase.Instance.SendLogEvent("WATCH_VIDEO_OPEN_BOARD");
+            MyFirebase.Instance.SendLogEvent(FirebaseEventName.WATCH_VIDEO_OPEN_BOARD);
 
         }
 

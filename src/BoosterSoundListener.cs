@@ -11,14 +11,14 @@ public class BoosterSoundListener : MonoBehaviour
     {
         // Subscribed in Start and removed in OnDestroy, so the two stay paired over this object's
         // life.
-        EventDispacher.AddListener("Booster_Activate", OnSoundBooster);
-        EventDispacher.AddListener("Booster_Deactivate", OnBoosterDeactivate);
+        EventDispacher.AddListener(EventName.Booster_Activate, OnSoundBooster);
+        EventDispacher.AddListener(EventName.Booster_Deactivate, OnBoosterDeactivate);
 
     }
     private void OnDestroy()
     {
-        EventDispacher.RemoveListener("Booster_Activate", OnSoundBooster);
-        EventDispacher.RemoveListener("Booster_Deactivate", OnBoosterDeactivate);
+        EventDispacher.RemoveListener(EventName.Booster_Activate, OnSoundBooster);
+        EventDispacher.RemoveListener(EventName.Booster_Deactivate, OnBoosterDeactivate);
     }
     /// <summary>
     /// Any two of the three boosters active means the mixed sound, so pairs are checked before

@@ -13,6 +13,6 @@ public class BoxTreeStorage : PersistentDataStorage
 {
     protected override void SetPath()
     {
-        path = "KEY_BoxTreeData";
+        path = GameSetting.BoxTree_Save_Path;
     }
 }

@@ -92,10 +92,10 @@ public class BoxTreeManager
         // 0.
         storage.Data.Clear();
         var index = 0;
-        foreach (var pair in planttreeItems)
+        foreach (var plantTree in planttreeItems)
         {
-            string key = pair.tree.Key + "{0000}" + index;
-            var data = pair.GetPersistentData();
+            string key = plantTree.tree.Key + "{0000}" + index;
+            var data = plantTree.GetPersistentData();
             storage.Data.Add(key, data);
             index++;
         }

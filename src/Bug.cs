@@ -45,11 +45,11 @@ public class Bug : MonoBehaviour
 
     void Start()
     {
-        EventDispacher<PlantTreeView>.AddListener("Box_Tree", PushTreeOnBox);
+        EventDispacher<PlantTreeView>.AddListener(EventName.Box_Tree, PushTreeOnBox);
     }
     void OnDestroy()
     {
-        EventDispacher<PlantTreeView>.RemoveListener("Box_Tree", PushTreeOnBox);
+        EventDispacher<PlantTreeView>.RemoveListener(EventName.Box_Tree, PushTreeOnBox);
     }
     void PushTreeOnBox(PlantTreeView view)
     {

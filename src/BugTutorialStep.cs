@@ -206,7 +206,7 @@ public class BugTutorialStep : TutorialStep
         TutorialManager.instance.SpecialButtonShow = true;
         TutorialManager.instance.TopBannerButtonShow = true;
 
-        EventDispacher.Dispatch("On_Button_Show");
+        EventDispacher.Dispatch(EventName.On_Button_Show);
 
     }
     #endregion Par2

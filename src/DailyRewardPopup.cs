@@ -118,9 +118,9 @@ public class DailyRewardPopup : Popup
                     beLikeBeeDescriptionContainer.SetActive(true);
                     tittleText.text = beLikeBeeRewardTittle;
                     rewardImage.sprite = beLikebeeRewardSprite;
-                    var bootster = PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(BeLikeBeePowerUp)));
+                    var bootsterLikeBee = PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(BeLikeBeePowerUp)));
                     // For boosters the shown value is the booster's active time.
-                    rewardValue = bootster.ActivedTime;
+                    rewardValue = bootsterLikeBee.ActivedTime;
                     beLikeBeeRewardText.text = rewardValue.TimeToString();
                     beLikeBeeDescriptionText.text = beLikeBeeRewardDescription;
                     currentRewardText = beLikeBeeRewardText;
@@ -130,8 +130,8 @@ public class DailyRewardPopup : Popup
                     miracleRainDescriptionContainer.SetActive(true);
                     tittleText.text = miracleRainRewardTittle;
                     rewardImage.sprite = miracleRainRewardSprite;
-                    var bootster1 = PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(MiracleRainPowerUp)));
-                    rewardValue = bootster1.ActivedTime;
+                    var bootsterRain = PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(MiracleRainPowerUp)));
+                    rewardValue = bootsterRain.ActivedTime;
                     miracleRainRewardText.text = rewardValue.TimeToString();
                     miracleRainDescriptionText.text = miracleRainRewardDescription;
                     currentRewardText = miracleRainRewardText;
@@ -141,8 +141,8 @@ public class DailyRewardPopup : Popup
                     antibugDescriptionContainer.SetActive(true);
                     tittleText.text = antibugRewardTittle;
                     rewardImage.sprite = antiBugRewardSprite;
-                    var bootster2 = PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(AntiBugPowerUp)));
-                    rewardValue = bootster2.ActivedTime;
+                    var bootsterAntiBug = PowerUpManager.Instance.Powerups.Find(item => item.GetType().Equals(typeof(AntiBugPowerUp)));
+                    rewardValue = bootsterAntiBug.ActivedTime;
                     antiBugRewardText.text = rewardValue.TimeToString();
                     antiBugDescriptionText.text = antibugRewardDescription;
                     currentRewardText = antiBugRewardText;

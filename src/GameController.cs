@@ -113,7 +113,7 @@ public class GameController : MonoBehaviour
         if (coin < 0)
             return;
         currentCoin += coin;
-        EventDispacher<double>.Dispatch("On_Coin_Changed", currentCoin);
+        EventDispacher<double>.Dispatch(EventName.On_Coin_Changed, currentCoin);
     }
 
     public void SpendCoin(double coin)
@@ -123,7 +123,7 @@ public class GameController : MonoBehaviour
         currentCoin -= coin;
         // Overspending floors the balance at 0 rather than going negative.
         currentCoin = System.Math.Max(currentCoin, 0);
-        EventDispacher<double>.Dispatch("On_Coin_Changed", currentCoin);
+        EventDispacher<double>.Dispatch(EventName.On_Coin_Changed, currentCoin);
     }
 
     public void Save()

@@ -9,13 +9,13 @@ public class GradientController : MonoBehaviour
 
     void Start()
     {
-        EventDispacher<int>.AddListener("Theme_Changed", OnChangedTheme);
+        EventDispacher<int>.AddListener(EventName.Theme_Changed, OnChangedTheme);
         OnChangedTheme(GameSetting.CurrentTheme);
     }
 
     private void OnDestroy()
     {
-        EventDispacher<int>.RemoveListener("Theme_Changed", OnChangedTheme);
+        EventDispacher<int>.RemoveListener(EventName.Theme_Changed, OnChangedTheme);
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ public class LoadingScene : MonoBehaviour
 
     private void Start()
     {
-        EventDispacher.AddListener("ON_SCENE_START", OnSceneStart);
+        EventDispacher.AddListener(EventName.ON_SCENE_START, OnSceneStart);
         loadingAnim.AnimationState.Complete += OnAnimCompleted;
 
         Init();
@@ -81,7 +81,7 @@ public class LoadingScene : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventDispacher.RemoveListener("ON_SCENE_START", OnSceneStart);
+        EventDispacher.RemoveListener(EventName.ON_SCENE_START, OnSceneStart);
         loadingAnim.AnimationState.Complete -= OnAnimCompleted;
     }
     #endregion

@@ -135,14 +135,12 @@ public class LocalNotificationController : MonoBehaviour
 
     public void Notify(int notificationId, int delayTime, NotificationData notificationData)
     {
-        NotificationData data = notificationData;
-
         NotificationManager.SendCustom(new NotificationParams
         {
             Id = notificationId,
             Delay = System.TimeSpan.FromSeconds(delayTime),
-            Title = data.title,
-            Message = data.message,
+            Title = notificationData.title,
+            Message = notificationData.message,
             Ticker = "Ticker",
             Sound = usingSound,
             Vibrate = usingVibrate,
@@ -249,10 +247,8 @@ public class LocalNotificationController : MonoBehaviour
             start.Minute = int.Parse(times0[1]);
             start.Second = int.Parse(times0[2]);
 
-            string time1 = times[1];
-
             times0.Clear();
-            times0 = time1.Split(':').ToList();
+            times0 = times[1].Split(':').ToList();
 
             end.Hour = int.Parse(times0[0]);
             end.Minute = int.Parse(times0[1]);
@@ -316,9 +312,9 @@ public class LocalNotificationController : MonoBehaviour
         int delayTime = PowerUpManager.Instance.AntibugActivateTime();
 
         int startTime, endTime;
-        int iter = 0;
+        int days = 0;
         // Whole days crossed by now plus delay. For example, 80000 + 20000 crosses 1 day.
-        iter += (currentTime + delayTime) / secondsPerDay;
+        days += (currentTime + delayTime) / secondsPerDay;
 
         for (int i = 0; i < bugNotiValidTimes.Count; i++)
         {
@@ -327,16 +323,16 @@ public class LocalNotificationController : MonoBehaviour
             endTime = active.endTime.GetTotalSeconds();
             if ((currentTime + delayTime) % secondsPerDay < startTime)
             {
-                return iter * secondsPerDay + Random.Range(startTime, endTime) - currentTime;
+                return days * secondsPerDay + Random.Range(startTime, endTime) - currentTime;
             }
         }
 
-        iter++;
+        days++;
 
         var active2 = bugNotiValidTimes[0];
         startTime = active2.startTime.GetTotalSeconds();
         endTime = active2.endTime.GetTotalSeconds();
-        return iter * secondsPerDay + Random.Range(startTime, endTime) - currentTime;
+        return days * secondsPerDay + Random.Range(startTime, endTime) - currentTime;
 
 
     }

@@ -10,12 +10,12 @@ public class ParticlePlantTree : MonoBehaviour
 
     private void Start()
     {
-        EventDispacher<PlantTreeView>.AddListener("On_Stop_Plant_Tree_Particle", OnStopPlantWaitting);
+        EventDispacher<PlantTreeView>.AddListener(EventName.On_Stop_Plant_Tree_Particle, OnStopPlantWaitting);
     }
 
     private void OnDestroy()
     {
-        EventDispacher<PlantTreeView>.RemoveListener("On_Stop_Plant_Tree_Particle", OnStopPlantWaitting);
+        EventDispacher<PlantTreeView>.RemoveListener(EventName.On_Stop_Plant_Tree_Particle, OnStopPlantWaitting);
     }
 
     /// <summary>

@@ -51,16 +51,16 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
 
     private void Start()
     {
-        EventDispacher<PlantTreeData>.AddListener("On_Upgrade_Tree", OnUpgradeTree);
-        EventDispacher<TreeBug>.AddListener("On_Invoke_Bug", OnBugChanged);
-        EventDispacher<string>.AddListener("On_Watch_Video_Completed_From_TreeView", OnWatchVideoCompletedFromTreeView);
+        EventDispacher<PlantTreeData>.AddListener(EventName.On_Upgrade_Tree, OnUpgradeTree);
+        EventDispacher<TreeBug>.AddListener(EventName.On_Invoke_Bug, OnBugChanged);
+        EventDispacher<string>.AddListener(EventName.On_Watch_Video_Completed_From_TreeView, OnWatchVideoCompletedFromTreeView);
     }
 
     private void OnDestroy()
     {
-        EventDispacher<PlantTreeData>.RemoveListener("On_Upgrade_Tree", OnUpgradeTree);
-        EventDispacher<TreeBug>.RemoveListener("On_Invoke_Bug", OnBugChanged);
-        EventDispacher<string>.RemoveListener("On_Watch_Video_Completed_From_TreeView", OnWatchVideoCompletedFromTreeView);
+        EventDispacher<PlantTreeData>.RemoveListener(EventName.On_Upgrade_Tree, OnUpgradeTree);
+        EventDispacher<TreeBug>.RemoveListener(EventName.On_Invoke_Bug, OnBugChanged);
+        EventDispacher<string>.RemoveListener(EventName.On_Watch_Video_Completed_From_TreeView, OnWatchVideoCompletedFromTreeView);
     }
 
     private void OnUpgradeTree(PlantTreeData plantTreeAvatar)
@@ -358,7 +358,7 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
             TutorialManager.instance.SpinButtonShow = false;
             TutorialManager.instance.SpecialButtonShow = false;
             TutorialManager.instance.TopBannerButtonShow = false;
-            EventDispacher.Dispatch("On_Button_Show");
+            EventDispacher.Dispatch(EventName.On_Button_Show);
             if (Tab.instance.tabState != Tab.TabState.Hide)
             {
                 // If the tab is open, it is closed first, and the move and activation are chained
@@ -509,8 +509,8 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
             plantWaitting.gameObject.SetActive(false);
             if (coUpdateRuntime != null)
                 StopCoroutine(coUpdateRuntime);
-            EventDispacher<string>.Dispatch("On_Stop_Plant_Waitting", slot.PlantTree.tree.Key);
-            EventDispacher<PlantTreeView>.Dispatch("On_Stop_Plant_Tree_Particle", this);
+            EventDispacher<string>.Dispatch(EventName.On_Stop_Plant_Waitting, slot.PlantTree.tree.Key);
+            EventDispacher<PlantTreeView>.Dispatch(EventName.On_Stop_Plant_Tree_Particle, this);
             if (coUpdateRuntime != null)
             {
                 StopCoroutine(coUpdateRuntime);
@@ -536,14 +536,14 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
             name = name.Replace(' ', '_');
             if (isSpecial)
             {
-                var plantEventName = "SPECIAL_PLANT_{0}";
+                var plantEventName = FirebaseEventName.SPECIAL_PLANT_KEY;
                 plantEventName = plantEventName.Replace("{0}", name);
                 LorleRo.MyFirebase.Instance.SendLogEvent(plantEventName);
             }
             else
             {
                 // For example, seed 3 with name Oak logs NORMAL_PLANT_S3_Oak.
-                var plantEventName = "NORMAL_PLANT_S{0}_{1}";
+                var plantEventName = FirebaseEventName.PLANT_KEY;
                 plantEventName = plantEventName.Replace("{0}", slot.plantTree.seed.ToString());
                 plantEventName = plantEventName.Replace("{1}", name);
                 LorleRo.MyFirebase.Instance.SendLogEvent(plantEventName);
@@ -558,15 +558,15 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
         // waits still add up to one second. For example, an offset of 0.3 gives 0.7 s, emit, then
         // 0.3 s.
         var offsetTime = Random.Range(0f, 1f);
-        var coroutine = new WaitForSeconds(1 - offsetTime);
-        var coroutineAfter = new WaitForSeconds(offsetTime);
+        var waitBefore = new WaitForSeconds(1 - offsetTime);
+        var waitAfter = new WaitForSeconds(offsetTime);
         while (true)
         {
-            yield return coroutine;
+            yield return waitBefore;
             var posY = slot.PlantTree.tree.OxigenSpawnPosY(slot.plantTree.seed);
             AddOxigenAutoUpdate(posY);
 
-            yield return coroutineAfter;
+            yield return waitAfter;
         }
     }
 
@@ -736,7 +736,7 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
                     TutorialManager.instance.CurrentTutorialStep.NextStep();
                 }
 
-                LorleRo.MyFirebase.Instance.SendLogEvent("TAP_BUG");
+                LorleRo.MyFirebase.Instance.SendLogEvent(FirebaseEventName.TAP_BUG);
                 slot.PlantTree.RemoveBug();
                 bug.Died(bugDiedPos.localPosition);
                 bug = null;
@@ -885,7 +885,7 @@ public class PlantTreeView : MonoBehaviour, IDragHandler, IPointerDownHandler, I
         // The tree is pushed to the box and its particle flags are read before RemoveTree clears
         // the slot.
         BoxTreeManager.Instance.PushPlantTreeToBox(slot.plantTree);
-        EventDispacher<PlantTreeView>.Dispatch("Box_Tree", this);
+        EventDispacher<PlantTreeView>.Dispatch(EventName.Box_Tree, this);
         if (slot.plantTree.tree.SpecialTree || slot.plantTree.tree.GiftTree)
             DeActivateSpecialTreeParticle();
         slot.RemoveTree();

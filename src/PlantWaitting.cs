@@ -89,7 +89,7 @@ public class PlantWaitting : MonoBehaviour
 
     public void OnWatchVideoCompleted()
     {
-        MyFirebase.Instance.SendLogEvent("WATCH_VIDEO_ACCELERATE");
+        MyFirebase.Instance.SendLogEvent(FirebaseEventName.WATCH_VIDEO_ACCELERATE);
         // The timer is invalidated before completing the plant, so the countdown stops driving the
         // view.
         timer.Invalidate();

@@ -31,7 +31,6 @@ public class PowerUpActivator : MonoBehaviour
     {
         if(powerUp.activedTimer.isActive)
         {
-            System.TimeSpan t = powerUp.activedTimer.GetTimeLeft();
             progressImage.fillAmount = powerUp.activedTimer.GetPercentage();
 
         }

@@ -39,16 +39,16 @@ public class PowerUpActivatorManager : MonoBehaviour
                 case PowerUpType.MiracleRain:
                     // Matching is by exact runtime type, so a subclass of the power up would not
                     // be found and Init would get null.
-                    AbstractPowerup minra = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(MiracleRainPowerUp));
-                    po.Init(minra);
+                    AbstractPowerup miracleRain = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(MiracleRainPowerUp));
+                    po.Init(miracleRain);
                     break;
                 case PowerUpType.AntiBug:
-                    AbstractPowerup anti = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(AntiBugPowerUp));
-                    po.Init(anti);
+                    AbstractPowerup antiBug = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(AntiBugPowerUp));
+                    po.Init(antiBug);
                     break;
                 case PowerUpType.BeLikeBee:
-                    AbstractPowerup beline = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(BeLikeBeePowerUp));
-                    po.Init(beline);
+                    AbstractPowerup beLikeBee = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(BeLikeBeePowerUp));
+                    po.Init(beLikeBee);
                     break;
                 default:
                     break;

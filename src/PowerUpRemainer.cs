@@ -89,7 +89,7 @@ public class PowerUpRemainer : MonoBehaviour
             PowerUpManager.Instance.CheckNotification();
         }
 
-        EventDispacher.Dispatch("Booster_Remaining_Ready");
+        EventDispacher.Dispatch(EventName.Booster_Remaining_Ready);
     }
 
     public void SetCharging()
@@ -111,17 +111,17 @@ public class PowerUpRemainer : MonoBehaviour
         // Only these three types log an event; other booster types log none.
         if (powerUp.GetType().Equals(typeof(MiracleRainPowerUp)))
         {
-            LorleRo.MyFirebase.Instance.SendLogEvent("BOOSTER_RAIN");
+            LorleRo.MyFirebase.Instance.SendLogEvent(FirebaseEventName.BOOSTER_RAIN_KEY);
         }
         else if (powerUp.GetType().Equals(typeof(BeLikeBeePowerUp)))
         {
-            LorleRo.MyFirebase.Instance.SendLogEvent("BOOSTER_BE_LIKE_BEE");
+            LorleRo.MyFirebase.Instance.SendLogEvent(FirebaseEventName.BOOSTER_BE_LIKE_BEE_KEY);
         }
         else if (powerUp.GetType().Equals(typeof(AntiBugPowerUp)))
         {
-            LorleRo.MyFirebase.Instance.SendLogEvent("BOOSTER_ANTI");
+            LorleRo.MyFirebase.Instance.SendLogEvent(FirebaseEventName.BOOSTER_ANTI_KEY);
         }
-        EventDispacher.Dispatch("Booster_Remaining_Used");
+        EventDispacher.Dispatch(EventName.Booster_Remaining_Used);
     }
 
     public void Check()

@@ -13,15 +13,15 @@ public class PowerUpVideo : MonoBehaviour
 
     private void Start()
     {        
-        EventDispacher.AddListener("Booster_Remaining_Ready", OnBoosterRemainingChanged);
-        EventDispacher.AddListener("Booster_Remaining_Used", OnBoosterRemainingChanged);
+        EventDispacher.AddListener(EventName.Booster_Remaining_Ready, OnBoosterRemainingChanged);
+        EventDispacher.AddListener(EventName.Booster_Remaining_Used, OnBoosterRemainingChanged);
         OnBoosterRemainingChanged();
     }
 
     void OnDestroy()
     {
-        EventDispacher.RemoveListener("Booster_Remaining_Ready", OnBoosterRemainingChanged);
-        EventDispacher.RemoveListener("Booster_Remaining_Used", OnBoosterRemainingChanged);
+        EventDispacher.RemoveListener(EventName.Booster_Remaining_Ready, OnBoosterRemainingChanged);
+        EventDispacher.RemoveListener(EventName.Booster_Remaining_Used, OnBoosterRemainingChanged);
     }
 
     void OnBoosterRemainingChanged()
@@ -74,7 +74,7 @@ public class PowerUpVideo : MonoBehaviour
         if (isVideoCompleted)
         {
             PowerUpManager.Instance.ResetWatchingTimer();
-            MyFirebase.Instance.SendLogEvent("WATCH_VIDEO_RELOAD_BOOSTER");
+            MyFirebase.Instance.SendLogEvent(FirebaseEventName.WATCH_VIDEO_RELOAD_BOOSTER_KEY);
             isVideoCompleted = false;
         }
     }

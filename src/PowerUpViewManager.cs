@@ -62,16 +62,16 @@ public class PowerUpViewManager : MonoBehaviour
             {
                 case PowerUpType.MiracleRain:
 
-                    AbstractPowerup min = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(MiracleRainPowerUp));
-                    po.Init(min);
+                    AbstractPowerup miracleRain = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(MiracleRainPowerUp));
+                    po.Init(miracleRain);
                     break;
                 case PowerUpType.AntiBug:
-                    AbstractPowerup anti = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(AntiBugPowerUp));
-                    po.Init(anti);
+                    AbstractPowerup antiBug = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(AntiBugPowerUp));
+                    po.Init(antiBug);
                     break;
                 case PowerUpType.BeLikeBee:
-                    AbstractPowerup beline = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(BeLikeBeePowerUp));
-                    po.Init(beline);
+                    AbstractPowerup beLikeBee = PowerUpManager.Instance.Powerups.Find(a => a.GetType() == typeof(BeLikeBeePowerUp));
+                    po.Init(beLikeBee);
                     break;
                 default:
                     break;

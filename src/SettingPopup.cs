@@ -76,7 +76,7 @@ public class SettingPopup : Popup
     {
         // The rate hint defaults to on and stays on until the rate button is pressed once, which
         // stores false under the same key.
-        bool needOpenRate = PlayerPrefsX.GetBool("Rate_Show_Key", true);
+        bool needOpenRate = PlayerPrefsX.GetBool(RateController.Rate_Show_Key, true);
         
         if (needOpenRate)
         {
@@ -172,7 +172,7 @@ public class SettingPopup : Popup
     {
         // Clearing the key stops the pulse from being scheduled on later opens; killing the tween
         // stops the one already running.
-        PlayerPrefsX.SetBool("Rate_Show_Key", false);
+        PlayerPrefsX.SetBool(RateController.Rate_Show_Key, false);
 
         DOTween.Kill(rateButtonTweenId);
 

@@ -89,7 +89,7 @@ public class SpecialPlantDescriptionTutorialStep : TutorialStep
         tutorialManager.TreeButtonShow = false;
         tutorialManager.SpinButtonShow = false;
         tutorialManager.SpecialButtonShow = false;
-        EventDispacher.Dispatch("On_Button_Show");
+        EventDispacher.Dispatch(EventName.On_Button_Show);
         tutorialManager.CompletedCurrentStep();
         // The booster hint starts only after the tab has closed, so it lays out against the main
         // screen.

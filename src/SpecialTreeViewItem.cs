@@ -101,9 +101,9 @@ public class SpecialTreeViewItem : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        EventDispacher<string>.AddListener("On_Stop_Plant_Waitting", OnStopPlantWaitting);
-        EventDispacher<string>.AddListener("On_Start_Plant_Waitting", OnStartPlantWatting);
-        EventDispacher<string>.AddListener("On_Collected_Card", OnCollectedCard);
+        EventDispacher<string>.AddListener(EventName.On_Stop_Plant_Waitting, OnStopPlantWaitting);
+        EventDispacher<string>.AddListener(EventName.On_Start_Plant_Waitting, OnStartPlantWatting);
+        EventDispacher<string>.AddListener(EventName.On_Collected_Card, OnCollectedCard);
         hideByOptimize = false;
     }
 
@@ -112,9 +112,9 @@ public class SpecialTreeViewItem : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        EventDispacher<string>.RemoveListener("On_Stop_Plant_Waitting", OnStopPlantWaitting);
-        EventDispacher<string>.RemoveListener("On_Start_Plant_Waitting", OnStartPlantWatting);
-        EventDispacher<string>.RemoveListener("On_Collected_Card", OnCollectedCard);
+        EventDispacher<string>.RemoveListener(EventName.On_Stop_Plant_Waitting, OnStopPlantWaitting);
+        EventDispacher<string>.RemoveListener(EventName.On_Start_Plant_Waitting, OnStartPlantWatting);
+        EventDispacher<string>.RemoveListener(EventName.On_Collected_Card, OnCollectedCard);
     }
 
     public Tree Tree
@@ -173,8 +173,6 @@ public class SpecialTreeViewItem : MonoBehaviour
 
 
 
-        string text = "";
-
         this.giftTreeSeedLockedText.gameObject.SetActive(false);
         if (!tree.Unlocked)
         {
@@ -198,7 +196,7 @@ public class SpecialTreeViewItem : MonoBehaviour
 
         // Level and income are blank while planting or locked; the seed value is shown on both
         // sides of the slash.
-        levelText.text = tree.Plantting || !tree.Unlocked ? text : tree.upgrader.seed + "/" + tree.upgrader.seed + "<color=#FFCA7E> LV." + "</color>" + tree.upgrader.CurrentLevel;
+        levelText.text = tree.Plantting || !tree.Unlocked ? "" : tree.upgrader.seed + "/" + tree.upgrader.seed + "<color=#FFCA7E> LV." + "</color>" + tree.upgrader.CurrentLevel;
 
         dpsText.text = tree.Plantting || !tree.Unlocked ? "" : StringExtension.ToCurrency(tree.GetCurrentEffectiveDps()) + "<color=#FFCA7E>/sec</color>";
         // Planting takes priority over every other state: only the video button is shown, whatever
@@ -227,8 +225,7 @@ public class SpecialTreeViewItem : MonoBehaviour
         else if (!tree.Unlocked)
         {
             ActivePlantButton();
-            string notPlantText = "Not yet";
-            this.plantButtonScript.UpdateSpecialTreeUI(PlantButton.SpecialPlantState.NotCollectedEnoughCard, notPlantText);
+            this.plantButtonScript.UpdateSpecialTreeUI(PlantButton.SpecialPlantState.NotCollectedEnoughCard, "Not yet");
             this.plantButton.gameObject.GetComponent<Image>().sprite = canNotUnlockAndPlantNewSprite;
             plantButton.interactable = false;
         }
@@ -564,10 +561,7 @@ public class SpecialTreeViewItem : MonoBehaviour
         if (tree != null && tree.Key.Equals(key))
         {
             tree.Plantting = true;
-            // Planting time is read but not used; the redraw alone switches the row to the video
-            // state.
-            float time = tree.PlantCost;
-
+            // The redraw alone switches the row to the video state.
             UpdateUI();
         }
     }
@@ -603,7 +597,7 @@ public class SpecialTreeViewItem : MonoBehaviour
     {
         if (isVideoCompleted)
         {
-            EventDispacher<string>.Dispatch("On_Watch_Video_Completed_From_TreeView", tree.Key);
+            EventDispacher<string>.Dispatch(EventName.On_Watch_Video_Completed_From_TreeView, tree.Key);
             isVideoCompleted = false;
         }
     }

@@ -40,15 +40,15 @@ public class SpecialTreeViewManager : MonoBehaviour
 
     void Start()
     {
-        EventDispacher<string>.AddListener("On_Stop_Plant_Waitting", OnStopPlantWaitting);
-        EventDispacher<double>.AddListener("On_Coin_Changed", OnCoinChanged);
+        EventDispacher<string>.AddListener(EventName.On_Stop_Plant_Waitting, OnStopPlantWaitting);
+        EventDispacher<double>.AddListener(EventName.On_Coin_Changed, OnCoinChanged);
         Init();
     }
 
     void OnDestroy()
     {
-        EventDispacher<string>.RemoveListener("On_Stop_Plant_Waitting", OnStopPlantWaitting);
-        EventDispacher<double>.RemoveListener("On_Coin_Changed", OnCoinChanged);
+        EventDispacher<string>.RemoveListener(EventName.On_Stop_Plant_Waitting, OnStopPlantWaitting);
+        EventDispacher<double>.RemoveListener(EventName.On_Coin_Changed, OnCoinChanged);
     }
 
     /// <summary>

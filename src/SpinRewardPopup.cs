@@ -401,7 +401,7 @@ public class SpinRewardPopup : Popup
             {
                 // The event name carries the configured multiplier; for example a factor of 3
                 // gives BIRD_WATCH_VIDEO_X3.
-                string key = "BIRD_WATCH_VIDEO_X{0}";
+                string key = FirebaseEventName.BIRD_WATCH_VIDEO_Xn;
                 key = key.Replace("{0}", GameConfigManager.Instance.birdFlyGameConfig.birdXnValue.ToString());
 
                 MyFirebase.Instance.SendLogEvent(key);

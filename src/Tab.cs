@@ -95,9 +95,9 @@ public class Tab : MonoBehaviour
 
     void Start()
     {
-        EventDispacher<float>.AddListener("On_Admob_Show", ResizeTabWithBanner);
-        EventDispacher.AddListener("Remove_Ads_Done", ResetToOrigin);
-        EventDispacher.AddListener("On_Admob_Hide", ResetToOrigin);
+        EventDispacher<float>.AddListener(EventName.On_Admob_Show, ResizeTabWithBanner);
+        EventDispacher.AddListener(EventName.Remove_Ads_Done, ResetToOrigin);
+        EventDispacher.AddListener(EventName.On_Admob_Hide, ResetToOrigin);
 
         tabState = TabState.Hide;
         isAnimated = false;
@@ -115,9 +115,9 @@ public class Tab : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventDispacher<float>.RemoveListener("On_Admob_Show", ResizeTabWithBanner);
-        EventDispacher.RemoveListener("Remove_Ads_Done", ResetToOrigin);
-        EventDispacher.RemoveListener("On_Admob_Hide", ResetToOrigin);
+        EventDispacher<float>.RemoveListener(EventName.On_Admob_Show, ResizeTabWithBanner);
+        EventDispacher.RemoveListener(EventName.Remove_Ads_Done, ResetToOrigin);
+        EventDispacher.RemoveListener(EventName.On_Admob_Hide, ResetToOrigin);
     }
 
     IEnumerator IEHideAllTab()
@@ -158,8 +158,6 @@ public class Tab : MonoBehaviour
     private void PlacePosWithSafeArea()
     {
         Rect safeArea = Screen.safeArea;
-        float screenSafeAreaHeight = safeArea.height;
-        float screenHeight = Screen.height;
 
         Vector3 anchoredPoint = new Vector3(safeArea.center.x, safeArea.min.y, 0);
         Vector3 anchoredPosInWorldSpace = Camera.main.ScreenToWorldPoint(anchoredPoint);
@@ -222,7 +220,7 @@ public class Tab : MonoBehaviour
             }
             // CanClose and the tutorial steps are set only after the slide finishes. Until then
             // Close is refused, and highlights appear once the content is in place.
-            containerRect.DOAnchorPos(shownPos, 0.5f).OnComplete(delegate
+            containerRect.DOAnchorPos(shownPos, GameSetting.TabAnimOpenAndClose).OnComplete(delegate
             {
                 TutorialManager tutorialManager = TutorialManager.instance;
                 isAnimated = false;
@@ -395,7 +393,7 @@ public class Tab : MonoBehaviour
             {
                 BoardView.instance.EnableScrollRect();
             }
-            containerRect.DOAnchorPos(originPos, 0.5f).OnComplete(delegate
+            containerRect.DOAnchorPos(originPos, GameSetting.TabAnimOpenAndClose).OnComplete(delegate
             {
                 // The state becomes Hide, and contents are hidden, only when the slide ends. The
                 // caller's callback runs before the close button is hidden.

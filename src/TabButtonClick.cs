@@ -21,13 +21,13 @@ public class TabButtonClick : MonoBehaviour
 
     void Start()
     {
-        EventDispacher.AddListener("On_Button_Show", OnButtonShow);
+        EventDispacher.AddListener(EventName.On_Button_Show, OnButtonShow);
         CheckButtonStatus();
     }
 
     private void OnDestroy()
     {
-        EventDispacher.RemoveListener("On_Button_Show", OnButtonShow);
+        EventDispacher.RemoveListener(EventName.On_Button_Show, OnButtonShow);
     }
 
     private void OnButtonShow()

@@ -70,7 +70,7 @@ public class TapHereToSpinTutorialStep : TutorialStep
     {
         // Finishing this step reveals the special-plant button.
         TutorialManager.instance.SpecialButtonShow = true;
-        EventDispacher.Dispatch("On_Button_Show");
+        EventDispacher.Dispatch(EventName.On_Button_Show);
         spinButton.gameObject.GetComponent<Button>().onClick.RemoveListener(Completed);
         GraphicRaycaster graphicRaycaster1 = spinButton.gameObject.GetComponent<GraphicRaycaster>();
         Canvas canvas1 = spinButton.gameObject.GetComponent<Canvas>();

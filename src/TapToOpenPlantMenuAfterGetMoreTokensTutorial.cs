@@ -22,7 +22,7 @@ public class TapToOpenPlantMenuAfterGetMoreTokensTutorial : TutorialStep
         TutorialManager.instance.TreeButtonShow = true;
         TutorialManager.instance.SpinButtonShow = true;
         // Tells listeners to re-read the button visibility flags just set.
-        EventDispacher.Dispatch("On_Button_Show");
+        EventDispacher.Dispatch(EventName.On_Button_Show);
 
         plantButtonTrans.gameObject.AddComponent<GraphicRaycaster>();
         Canvas currentCanvas = plantButtonTrans.gameObject.GetComponent<Canvas>();

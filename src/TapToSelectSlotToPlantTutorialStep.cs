@@ -20,15 +20,15 @@ public class TapToSelectSlotToPlantTutorialStep : TutorialStep
         Vector3 topObjPos = transform.InverseTransformPoint(BoardView.instance.TopTutorialPos.position);
         Vector3 bottomObjPos = transform.InverseTransformPoint(BoardView.instance.BottomTutorialPos.position);
 
-        Vector3 tut = Camera.main.ViewportToWorldPoint(Vector3.one);
-        Vector3 but = Camera.main.ViewportToWorldPoint(Vector3.zero);
+        Vector3 screenTop = Camera.main.ViewportToWorldPoint(Vector3.one);
+        Vector3 screenBottom = Camera.main.ViewportToWorldPoint(Vector3.zero);
 
-        tut = transform.InverseTransformPoint(tut);
-        but = transform.InverseTransformPoint(but);
+        screenTop = transform.InverseTransformPoint(screenTop);
+        screenBottom = transform.InverseTransformPoint(screenBottom);
 
         // Distance from the screen top down to the top marker, in this step's local space.
-        float topHeight = tut.y - topObjPos.y;
-        float bottomHeight = bottomObjPos.y - but.y;
+        float topHeight = screenTop.y - topObjPos.y;
+        float bottomHeight = bottomObjPos.y - screenBottom.y;
         // Only the heights change; widths keep their current sizeDelta.
         topContainer.DOSizeDelta(new Vector2(topContainer.sizeDelta.x, topHeight), 0.1f);
         bottomContainer.DOSizeDelta(new Vector2(bottomContainer.sizeDelta.x, bottomHeight), 0.1f);
@@ -38,7 +38,7 @@ public class TapToSelectSlotToPlantTutorialStep : TutorialStep
     {
         // Hides the tree button again and notifies listeners.
         TutorialManager.instance.TreeButtonShow = false;
-        EventDispacher.Dispatch("On_Button_Show");
+        EventDispacher.Dispatch(EventName.On_Button_Show);
     }
     #endregion
 }

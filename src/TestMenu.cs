@@ -29,8 +29,8 @@ public class TestMenu : MonoBehaviour
 
     private void Start()
     {
-        // Integer validation limits input to digits and a leading minus, but an empty field still
-        // makes Parse throw.
+        // Integer validation limits input to digits and a leading minus; an empty field is no number,
+        // so its click does nothing.
         coinInputField.characterValidation = InputField.CharacterValidation.Integer;
         levelInputField.characterValidation = InputField.CharacterValidation.Integer;
         // Four characters caps the level at 9999, or -999 with a sign.

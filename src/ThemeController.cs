@@ -62,7 +62,7 @@ public class ThemeController : MonoBehaviour
     {
         GameSetting.CurrentTheme = currentTheme;
         // Listeners get the new theme index after it has been stored in GameSetting.
-        EventDispacher<int>.Dispatch("Theme_Changed", currentTheme);
+        EventDispacher<int>.Dispatch(EventName.Theme_Changed, currentTheme);
     }
 
 }

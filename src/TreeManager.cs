@@ -181,7 +181,7 @@ public class TreeManager
 
         collectedTree.CollectedCard();
         // The event goes out only while the special-grower view exists.
-        if (SpecialTreeViewManager.instance != null) EventDispacher<string>.Dispatch("On_Collected_Card", collectedTree.Key);
+        if (SpecialTreeViewManager.instance != null) EventDispacher<string>.Dispatch(EventName.On_Collected_Card, collectedTree.Key);
 
         // The forced first-card mode ends once its grower has all its cards.
         if (collectedTree.MaxCollectCard && GameSetting.FakeSpecialTree)
@@ -210,8 +210,7 @@ public class TreeManager
         if (collectCards.Count == 0 || collectCards == null) return null;
         // The int overload excludes the upper bound, so the index runs from 0 to Count-1.
         var random = UnityEngine.Random.Range(0, collectCards.Count);
-        var newTree1 = collectCards[random];
-        currentCollectCardTree = newTree1;
+        currentCollectCardTree = collectCards[random];
         return currentCollectCardTree;
     }
 
@@ -431,8 +430,7 @@ public class TreeManager
     {
         get
         {
-            var found = trees.FindAll(item => item.Activated);
-            return found;
+            return trees.FindAll(item => item.Activated);
         }
     }
 

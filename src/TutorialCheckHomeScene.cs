@@ -4,7 +4,7 @@ public class TutorialCheckHomeScene : MonoBehaviour
 {
     private void Start()
     { 
-        if(PlayerPrefsX.GetBool("Tutorial_Done_Key", false) == false)
+        if(PlayerPrefsX.GetBool(GameSetting.Tutorial_Done_Key, false) == false)
         {
             // Read before DeleteAll so the earlier value is still known afterwards.
             bool term_of_service_is_show = GameSetting.TermOfServiceShow;

@@ -188,8 +188,7 @@ public class TutorialManager : MonoBehaviour
         set
         {
             tutorialDone = value;
-            // Key is a literal here and in Awake; both places must change together.
-            PlayerPrefsX.SetBool("Tutorial_Done_Key", value);
+            PlayerPrefsX.SetBool(GameSetting.Tutorial_Done_Key, value);
         }
     }
 
@@ -269,7 +268,7 @@ public class TutorialManager : MonoBehaviour
         instance = this;
 
         // State is read in Awake so other scripts' Start calls see it already loaded.
-        tutorialDone = PlayerPrefsX.GetBool("Tutorial_Done_Key", false);
+        tutorialDone = PlayerPrefsX.GetBool(GameSetting.Tutorial_Done_Key, false);
         currentTutorialType = (TutorialType)PlayerPrefs.GetInt(Current_Tutorial_Key, 0);
         // Defaults to 1, so a first run starts with the tutorial shown at type 0.
         tutorialShow = PlayerPrefs.GetInt(Tutorial_Show_Key, 1) == 1;

@@ -56,7 +56,7 @@ public class UpgradeBoosterTutorialStep : TutorialStep
         TutorialManager.instance.SpecialButtonShow = true;
         TutorialManager.instance.TopBannerButtonShow = true;
         
-        EventDispacher.Dispatch("On_Button_Show");
+        EventDispacher.Dispatch(EventName.On_Button_Show);
         // Once this is false, CanShow returns false, so the step is shown only until the first
         // upgrade click.
         PlayerPrefsX.SetBool(keyShow, false);

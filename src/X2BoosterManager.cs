@@ -118,7 +118,7 @@ public class X2BoosterManager : MonoBehaviour
             timeText.text = string.Format("{0:D2}:{1:D2}", timeSpan.Minutes, timeSpan.Seconds);
         }
     }
-    [ContextMenu("ReplaceBirdChildWithScreenSize")]
+    [ContextMenu("ReplaceChildWithScreenSize")]
     private void ReplaceChildWithScreenSize()
     {
         // Puts the badge and both slide targets at 85% of viewport height, so the slide is
@@ -165,19 +165,13 @@ public class X2BoosterManager : MonoBehaviour
         // over the total.
         List<X2BoosterItem> x2BoosterItems = x2BoosterData.X2Boosters.OrderBy(item => item.weight).ToList();
 
-        X2BoosterItem item;
         int[] arrPer = new int[x2BoosterItems.Count];
-        int random;
 
         for (int i = 0; i < x2BoosterItems.Count; i++)
         {
             arrPer[i] = x2BoosterItems[i].weight;
         }
-        random = RandomItem(arrPer);
-
-        item = x2BoosterItems[random];
-
-        currentItem = item;
+        currentItem = x2BoosterItems[RandomItem(arrPer)];
 
         Menu.instance.OpenPopup<X2BoosterPopup>("Popups/X2BoosterPopup", (popup) =>
         {

@@ -34,7 +34,7 @@ public class X2BoosterPopup : Popup
             // Cleared first, so one completed video grants the reward once.
             watchVideoCompleted = false;
             X2BoosterManager.instance.ReceivedReward();
-            MyFirebase.Instance.SendLogEvent("WATCH_VIDEO_X2_BOOSTER");
+            MyFirebase.Instance.SendLogEvent(FirebaseEventName.WATCH_VIDEO_X2_BOOSTER);
             Close();
         }
     }

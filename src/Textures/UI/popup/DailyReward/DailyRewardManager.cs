@@ -251,7 +251,7 @@ namespace Textures.UI.popup.DailyReward
             gameObject.SetActive(false);
             if (isX2)
             {
-                MyFirebase.Instance.SendLogEvent("DAILY_REWARD_WATCH_X2");
+                MyFirebase.Instance.SendLogEvent(FirebaseEventName.DAILY_REWARD_WATCH_X2);
             }
             // KEY_COUNT_DAY is not written in this class, so this is the same index as today's
             // cell.

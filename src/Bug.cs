@@ -80,8 +80,7 @@ public class Bug : MonoBehaviour
 
     void RandomSkin()
     {
-        var name = skinNames[UnityEngine.Random.Range(0, skinNames.Count)];
-        skeletonGraphic.Skeleton.SetSkin(name);
+        skeletonGraphic.Skeleton.SetSkin(skinNames[UnityEngine.Random.Range(0, skinNames.Count)]);
     }
 
     public void Init(PlantTreeView plantTreeView)

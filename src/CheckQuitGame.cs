@@ -51,14 +51,14 @@ public class CheckQuitGame : MonoBehaviour
             isShowPopup = true;
 
             // The exit popup opens only from the interstitial callback, after the advert.
-            Singleton<LorleRo.AdsGameManager>.Instance.ShowInterstitial(new Callback(() =>
+            LorleRo.AdsGameManager.Instance.ShowInterstitial(() =>
             {
                 baseScene.OpenPopup<ExitPopup>("Popups/ExitPopup", (popup) =>
                 {
                     popup.OnOpen();
 
                 });
-            }));
+            });
         }
     }
 

@@ -306,7 +306,7 @@ public class DailyRewardPopup : Popup
     private void SaveDailyClaimData()
     {
         // SaveDayReward's return is used as a zero-based day, so day 0 logs DAILY_REWARD_DAY_1.
-        var day = Singleton<DailyRewardController>.Instance.SaveDayReward();
+        var day = DailyRewardController.Instance.SaveDayReward();
         var logId = $"DAILY_REWARD_DAY_{day + 1}";
         MyFirebase.Instance.SendLogEvent(logId);
     }

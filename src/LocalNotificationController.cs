@@ -122,7 +122,7 @@ public class LocalNotificationController : MonoBehaviour
         randomBugTimer.OnComplete += OnRandomBugNotification;
 
         // The test path re-sends the same ID with a 10s delay, replacing the one above.
-        if (isNotiTest || (Singleton<TestNextDayForReward>.Instance != null && Singleton<TestNextDayForReward>.Instance.isTestNotification))
+        if (isNotiTest || (TestNextDayForReward.Instance != null && TestNextDayForReward.Instance.isTestNotification))
         {
             Notify(DailyNotificationId, 10, getARandomNotification());
         }

@@ -33,10 +33,10 @@ public class LookYourBoosterIsActiveTutorialStep : TutorialStep
     public override void DeActivate()
     {
         //Get the current canvas
-        Canvas canvas1 = miracleRainActivator.gameObject.GetComponent<Canvas>();
-        if(canvas1 != null)
+        Canvas canvas = miracleRainActivator.gameObject.GetComponent<Canvas>();
+        if(canvas != null)
         {
-            DestroyImmediate(canvas1);
+            DestroyImmediate(canvas);
         }
     }
     #endregion Par2

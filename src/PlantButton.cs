@@ -75,8 +75,7 @@ public class PlantButton : MonoBehaviour
             plantTittleText.gameObject.SetActive(true);
             plantTittleText.text = "Plant";
             plantTittleText.color = canUnlockColor;
-            string currentCoin = plantCost.ToCurrency();
-            plantCostText.text = currentCoin; 
+            plantCostText.text = plantCost.ToCurrency();
             thisImage.sprite = plantWithCostNotEqualZeroSprite;
             return;
         }
@@ -111,8 +110,7 @@ public class PlantButton : MonoBehaviour
             plantTittleText.text = "Plant";
             plantTittleText.color = canNotUnlockColor;
 
-            string cost = plantCost.ToCurrency();
-            plantCostText.text = cost;
+            plantCostText.text = plantCost.ToCurrency();
             thisImage.sprite = plantWithCostNotEqualZeroSprite;
 
             return;
@@ -141,8 +139,7 @@ public class PlantButton : MonoBehaviour
             plantCostText.gameObject.SetActive(true);
             plantCostText.color = canNotUnlockColor;
             plantTittleText.gameObject.SetActive(true);
-            string currentCoin = plantCost.ToCurrency();
-            plantCostText.text = currentCoin;
+            plantCostText.text = plantCost.ToCurrency();
             plantTittleText.text = "Plant new";
             plantTittleText.color = canNotUnlockColor;
         }

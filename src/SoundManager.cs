@@ -179,11 +179,11 @@ public class SoundManager : MonoBehaviour
                 }
 
                 coFadeBackgroundSound =
-                    StartCoroutine(IEFadeInSound(backGroundSound, 2, new Callback(() =>
+                    StartCoroutine(IEFadeInSound(backGroundSound, 2, () =>
                     {
                         backGroundSound.clip = music_Background_Day;
                         backGroundSound.Play();
-                    })));
+                    }));
             }
             else
             {
@@ -205,11 +205,11 @@ public class SoundManager : MonoBehaviour
                 }
 
                 coFadeBackgroundSound =
-                    StartCoroutine(IEFadeInSound(backGroundSound, 2, new Callback(() =>
+                    StartCoroutine(IEFadeInSound(backGroundSound, 2, () =>
                     {
                         backGroundSound.clip = music_Background_Night;
                         backGroundSound.Play();
-                    })));
+                    }));
             }
             else
             {
@@ -229,11 +229,11 @@ public class SoundManager : MonoBehaviour
         // Not gated by musicEnable. The clip is cleared after the fade-out, so the next day or
         // night call starts without a fade.
         coFadeBackgroundSound =
-            StartCoroutine(IEFadeInSound(backGroundSound, 2, new Callback(() =>
+            StartCoroutine(IEFadeInSound(backGroundSound, 2, () =>
             {
                 backGroundSound.Stop();
                 backGroundSound.clip = null;
-            })));
+            }));
 
         // The booster loop stops immediately, without fading.
         StopBoosterSound();
@@ -250,11 +250,11 @@ public class SoundManager : MonoBehaviour
             // The fade runs even with no clip loaded. In that case the first second is silent and
             // the loop starts after 1 s.
             CoFadeBirdFlySound =
-                StartCoroutine(IEFadeInSound(birdLoopAudioSource, 2, new Callback(() =>
+                StartCoroutine(IEFadeInSound(birdLoopAudioSource, 2, () =>
                 {
                     birdLoopAudioSource.clip = bird_bg;
                     birdLoopAudioSource.Play();
-                })));
+                }));
             if (coBirdFlyMixSound != null)
             {
                 StopCoroutine(coBirdFlyMixSound);
@@ -283,10 +283,10 @@ public class SoundManager : MonoBehaviour
         // Fades out over 1 s and stops. The clip is kept, so the second half fades a stopped,
         // silent source.
         CoFadeBirdFlySound =
-            StartCoroutine(IEFadeInSound(birdLoopAudioSource, 2, new Callback(() =>
+            StartCoroutine(IEFadeInSound(birdLoopAudioSource, 2, () =>
             {
                 birdLoopAudioSource.Stop();
-            })));
+            }));
         if (coBirdFlyMixSound != null)
         {
             StopCoroutine(coBirdFlyMixSound);
@@ -314,11 +314,11 @@ public class SoundManager : MonoBehaviour
                     StopCoroutine(coFadeBoosterSound);
                     coFadeBoosterSound = null;
                 }
-                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, new Callback(() =>
+                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, () =>
                  {
                      boosterAudioSource.clip = booster_Rain_Active;
                      boosterAudioSource.Play();
-                 })));
+                 }));
             }
             else
             {
@@ -338,11 +338,11 @@ public class SoundManager : MonoBehaviour
                     StopCoroutine(coFadeBoosterSound);
                     coFadeBoosterSound = null;
                 }
-                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, new Callback(() =>
+                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, () =>
                 {
                     boosterAudioSource.clip = booster_Anti_Active;
                     boosterAudioSource.Play();
-                })));
+                }));
             }
             else
             {
@@ -362,11 +362,11 @@ public class SoundManager : MonoBehaviour
                     StopCoroutine(coFadeBoosterSound);
                     coFadeBoosterSound = null;
                 }
-                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, new Callback(() =>
+                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, () =>
                 {
                     boosterAudioSource.clip = booster_Be_Like_Bee_Active;
                     boosterAudioSource.Play();
-                })));
+                }));
             }
             else
             {
@@ -386,11 +386,11 @@ public class SoundManager : MonoBehaviour
                     StopCoroutine(coFadeBoosterSound);
                     coFadeBoosterSound = null;
                 }
-                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, new Callback(() =>
+                coFadeBoosterSound = StartCoroutine(IEFadeInSound(boosterAudioSource, 2, () =>
                 {
                     boosterAudioSource.clip = all_Booster_Active;
                     boosterAudioSource.Play();
-                })));
+                }));
             }
             else
             {

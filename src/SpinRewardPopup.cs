@@ -180,7 +180,7 @@ public class SpinRewardPopup : Popup
             claimX2ButtonObj.SetActive(false);
             x2Reward = false;
         }
-        else if (!Singleton<AdsGameManager>.Instance.IsVideoReady())
+        else if (!AdsGameManager.Instance.IsVideoReady())
         {
             claimX2ButtonObj.SetActive(false);
         }
@@ -220,9 +220,7 @@ public class SpinRewardPopup : Popup
         SoundManager.instance.PlaySoundButton();
         if (isBirdFlyReward)
         {
-            var currentBirdItemType = currentBirdFlyRewardItem.rewardType;
-
-            switch (currentBirdItemType)
+            switch (currentBirdFlyRewardItem.rewardType)
             {
                 case BirdFlyType.ActiveMiracleRain:
                     // Power-up prizes fly from the reward image to the matching activator; Find
@@ -272,9 +270,7 @@ public class SpinRewardPopup : Popup
         }
         else
         {
-            var currentItemType = currentRewardItem.rewardType;
-
-            switch (currentItemType)
+            switch (currentRewardItem.rewardType)
             {
                 case SpinType.ActiveMiracleRain:
                     FlyAnimManager.instance.FlyTo
@@ -321,31 +317,31 @@ public class SpinRewardPopup : Popup
         // close callback, once that tutorial can activate.
         if (!isBirdFlyReward && TutorialManager.WaittingToShowTapToOpenSpecialPlant)
         {
-            Tab.instance.Close(new Callback(() =>
+            Tab.instance.Close(() =>
             {
                 TutorialManager.instance.Activate(TutorialType.TapToOpenSpecialPlantMenu);
-            }));
+            });
         }
 
         // Interstitials are only considered after a spin claimed without the video. Both
         // conditions can hold at once, which schedules two calls.
         if (!isBirdFlyReward && !x2Reward)
         {
-            if (TutorialManager.instance.TutorialDone && TutorialManager.instance.CanActivate(TutorialType.BugTutorial, true, true) && Singleton<AdsGameManager>.Instance.CanShowAdsAfterClaimSpinReward && SpinManager.instance.ShowAdsWhenReceivedReward)
+            if (TutorialManager.instance.TutorialDone && TutorialManager.instance.CanActivate(TutorialType.BugTutorial, true, true) && AdsGameManager.Instance.CanShowAdsAfterClaimSpinReward && SpinManager.instance.ShowAdsWhenReceivedReward)
             {
                 // The 0.2 s delay is scheduled on the ads manager rather than on this popup, so it
                 // still runs after Close.
-                TaskUtil.Schedule(Singleton<AdsGameManager>.Instance, () =>
+                TaskUtil.Schedule(AdsGameManager.Instance, () =>
                 {
-                    Singleton<AdsGameManager>.Instance.ShowInterstitialWithCheckDelayTime();
+                    AdsGameManager.Instance.ShowInterstitialWithCheckDelayTime();
                 }, 0.2f);
             }
 
-            if (TutorialManager.instance.TutorialDone && spinFree && Singleton<AdsGameManager>.Instance.CanShowAdsAfterClaimSpinReward && SpinManager.instance.ShowAdsWhenReceivedReward)
+            if (TutorialManager.instance.TutorialDone && spinFree && AdsGameManager.Instance.CanShowAdsAfterClaimSpinReward && SpinManager.instance.ShowAdsWhenReceivedReward)
             {
-                TaskUtil.Schedule(Singleton<AdsGameManager>.Instance, () =>
+                TaskUtil.Schedule(AdsGameManager.Instance, () =>
                 {
-                    Singleton<AdsGameManager>.Instance.ShowInterstitialWithCheckDelayTime();
+                    AdsGameManager.Instance.ShowInterstitialWithCheckDelayTime();
                 }, 0.2f);
             }
         }
@@ -361,22 +357,22 @@ public class SpinRewardPopup : Popup
     {
         if (received) return;
 
-        Singleton<AdsGameManager>.Instance.CheckReloadVideo(new Callback(() =>
+        AdsGameManager.Instance.CheckReloadVideo(() =>
         {
-            if (Singleton<AdsGameManager>.Instance.IsVideoReady())
+            if (AdsGameManager.Instance.IsVideoReady())
             {
-                Singleton<AdsGameManager>.Instance.ShowVideo(new Callback<bool>((t) =>
+                AdsGameManager.Instance.ShowVideo((t) =>
                 {
                     if (t)
                     {
                         watchVideoCompleted = true;
                     }
-                }), new Callback(() =>
+                }, () =>
                 {
                     //Skip => Do nothing...
-                }));
+                });
             }
-        }));
+        });
     }
 
     bool watchVideoCompleted = false;
@@ -391,11 +387,11 @@ public class SpinRewardPopup : Popup
 
             watchVideoCompleted = false;
 
-            ChangedText(new Callback(() =>
+            ChangedText(() =>
             {
                 Debug.LogError("Changed Text Done");
                 OnClaim();
-            }));
+            });
 
             if (isBirdFlyReward)
             {
@@ -555,7 +551,7 @@ public class SpinRewardPopup : Popup
             }
         }
 
-        if (!Singleton<AdsGameManager>.Instance.IsVideoReady())
+        if (!AdsGameManager.Instance.IsVideoReady())
         {
             claimX2ButtonObj.SetActive(false);
         }

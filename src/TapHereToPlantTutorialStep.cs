@@ -22,25 +22,25 @@ public class TapHereToPlantTutorialStep : TutorialStep
         containerTrans.transform.localPosition = pos;
 
         //Get the highest order of plant and attach to canvas 
-        GameObject plant1 = TreeViewManager.instance.GetFirstTreeObject();
+        GameObject firstTree = TreeViewManager.instance.GetFirstTreeObject();
         // Needs an existing Canvas on the plant; only the raycaster is added.
-        if (plant1.GetComponent<GraphicRaycaster>() == null)
+        if (firstTree.GetComponent<GraphicRaycaster>() == null)
         {
-            plant1.AddComponent<GraphicRaycaster>();
+            firstTree.AddComponent<GraphicRaycaster>();
         }
-        Canvas canvas1 = plant1.GetComponent<Canvas>();
-        canvas1.overrideSorting = true;
-        canvas1.sortingLayerName = "Tutorial";
-        canvas1.sortingOrder = 1;
+        Canvas canvas = firstTree.GetComponent<Canvas>();
+        canvas.overrideSorting = true;
+        canvas.sortingLayerName = "Tutorial";
+        canvas.sortingOrder = 1;
     }
     public override void DeActivate()
     {
         //Remove the highest order of plant if it was set in tutorial class
-        GameObject plant1 = TreeViewManager.instance.GetFirstTreeObject();
-        GraphicRaycaster graphicRaycaster1 = plant1.GetComponent<GraphicRaycaster>();
-        Canvas canvas1 = plant1.GetComponent<Canvas>();
-        DestroyImmediate(graphicRaycaster1);
-        DestroyImmediate(canvas1);
+        GameObject firstTree = TreeViewManager.instance.GetFirstTreeObject();
+        GraphicRaycaster graphicRaycaster = firstTree.GetComponent<GraphicRaycaster>();
+        Canvas canvas = firstTree.GetComponent<Canvas>();
+        DestroyImmediate(graphicRaycaster);
+        DestroyImmediate(canvas);
     }
 
 	public override void Hide ()

@@ -24,10 +24,10 @@ public class TapHereToSpinTutorialStep : TutorialStep
         // again.
         spinButton.gameObject.AddComponent<GraphicRaycaster>();
 
-        Canvas canvas1 = spinButton.gameObject.GetComponent<Canvas>();
-        canvas1.overrideSorting = true;
-        canvas1.sortingLayerName = "Tutorial";
-        canvas1.sortingOrder = 1;
+        Canvas canvas = spinButton.gameObject.GetComponent<Canvas>();
+        canvas.overrideSorting = true;
+        canvas.sortingLayerName = "Tutorial";
+        canvas.sortingOrder = 1;
         // Tapping spin itself ends this step; the listener is removed in DeActivate.
         spinButton.gameObject.GetComponent<Button>().onClick.AddListener(Completed);
 
@@ -72,10 +72,10 @@ public class TapHereToSpinTutorialStep : TutorialStep
         TutorialManager.instance.SpecialButtonShow = true;
         EventDispacher.Dispatch(EventName.On_Button_Show);
         spinButton.gameObject.GetComponent<Button>().onClick.RemoveListener(Completed);
-        GraphicRaycaster graphicRaycaster1 = spinButton.gameObject.GetComponent<GraphicRaycaster>();
-        Canvas canvas1 = spinButton.gameObject.GetComponent<Canvas>();
-        DestroyImmediate(graphicRaycaster1);
-        DestroyImmediate(canvas1);
+        GraphicRaycaster graphicRaycaster = spinButton.gameObject.GetComponent<GraphicRaycaster>();
+        Canvas canvas = spinButton.gameObject.GetComponent<Canvas>();
+        DestroyImmediate(graphicRaycaster);
+        DestroyImmediate(canvas);
     }
 
 

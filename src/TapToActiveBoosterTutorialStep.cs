@@ -34,10 +34,10 @@ public class TapToActiveBoosterTutorialStep : TutorialStep
         miracleRainTrans.GetComponent<Button>().onClick.AddListener(Completed);
         miracleRainTrans.gameObject.AddComponent<GraphicRaycaster>();
 
-        Canvas canvas1 = miracleRainTrans.gameObject.GetComponent<Canvas>();
-        canvas1.overrideSorting = true;
-        canvas1.sortingLayerName = "Tutorial";
-        canvas1.sortingOrder = 1;
+        Canvas canvas = miracleRainTrans.gameObject.GetComponent<Canvas>();
+        canvas.overrideSorting = true;
+        canvas.sortingLayerName = "Tutorial";
+        canvas.sortingOrder = 1;
 
         //Set the position for the canvas
         Vector3 pos = transform.InverseTransformPoint(miracleRainTrans.position);
@@ -77,10 +77,10 @@ public class TapToActiveBoosterTutorialStep : TutorialStep
         // Stored as shown so CanShow returns false from now on.
         PlayerPrefsX.SetBool(showKey, false);
         miracleRainTrans.GetComponent<Button>().onClick.RemoveListener(Completed);
-        GraphicRaycaster graphicRaycaster1 = miracleRainTrans.gameObject.GetComponent<GraphicRaycaster>();
-        Canvas canvas1 = miracleRainTrans.gameObject.GetComponent<Canvas>();
-        DestroyImmediate(graphicRaycaster1);
-        DestroyImmediate(canvas1);
+        GraphicRaycaster graphicRaycaster = miracleRainTrans.gameObject.GetComponent<GraphicRaycaster>();
+        Canvas canvas = miracleRainTrans.gameObject.GetComponent<Canvas>();
+        DestroyImmediate(graphicRaycaster);
+        DestroyImmediate(canvas);
     }
 
 	/// <summary>
@@ -90,10 +90,10 @@ public class TapToActiveBoosterTutorialStep : TutorialStep
 	public override void Hide()
 	{
 		miracleRainTrans.GetComponent<Button>().onClick.RemoveListener(Completed);
-		GraphicRaycaster graphicRaycaster1 = miracleRainTrans.gameObject.GetComponent<GraphicRaycaster>();
-		Canvas canvas1 = miracleRainTrans.gameObject.GetComponent<Canvas>();
-		DestroyImmediate(graphicRaycaster1);
-		DestroyImmediate(canvas1);
+		GraphicRaycaster graphicRaycaster = miracleRainTrans.gameObject.GetComponent<GraphicRaycaster>();
+		Canvas canvas = miracleRainTrans.gameObject.GetComponent<Canvas>();
+		DestroyImmediate(graphicRaycaster);
+		DestroyImmediate(canvas);
 	}
     #endregion Par2
 }

@@ -48,10 +48,10 @@ public class TapToUpgradeX10TreeTutorialStep : TutorialStep
             firstTreeObj.AddComponent<UnityEngine.UI.GraphicRaycaster>();
         }
 
-        Canvas currentCanvas2 = firstTreeObj.GetComponent<Canvas>();
-        currentCanvas2.overrideSorting = true;
-        currentCanvas2.sortingLayerName = "Tutorial";
-        currentCanvas2.sortingOrder = 1;
+        Canvas firstTreeCanvas = firstTreeObj.GetComponent<Canvas>();
+        firstTreeCanvas.overrideSorting = true;
+        firstTreeCanvas.sortingLayerName = "Tutorial";
+        firstTreeCanvas.sortingOrder = 1;
 
         // calculate tittle pos
         Vector3 leftPos = Camera.main.ViewportToWorldPoint(Vector3.zero);

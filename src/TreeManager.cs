@@ -394,7 +394,7 @@ public class TreeManager
             SpecialTreeViewManager.instance.SortListSpecialTree();
             Debug.LogError("Activate " + targetTree.name);
             // The day reward is saved only when a gift grower actually turns on.
-            Singleton<DailyRewardController>.Instance.SaveDayReward();
+            DailyRewardController.Instance.SaveDayReward();
         }
         else
         {

@@ -48,7 +48,7 @@ public class X2BoosterManager : MonoBehaviour
         {
             timer.Invalidate();
         }
-        timer.OnComplete = new Callback(OnTimerCompleted);
+        timer.OnComplete = OnTimerCompleted;
         timer.ScheduleTimer(new TimeSpan(0, 0, GameConfigManager.Instance.gameconfig.x2BoosterStartDelay));
 
         ReplaceChildWithScreenSize();
@@ -71,7 +71,7 @@ public class X2BoosterManager : MonoBehaviour
                 timer.Invalidate();
             }
             timer = new Timer(Key + "timer");
-            timer.OnComplete = new Callback(OnTimerCompleted);
+            timer.OnComplete = OnTimerCompleted;
             timer.ScheduleTimer(new TimeSpan(0, 0, GameConfigManager.Instance.gameconfig.x2BoosterTimeRestart));
         }
         else
@@ -89,10 +89,10 @@ public class X2BoosterManager : MonoBehaviour
                 {
                     timer.Invalidate();
                 }
-                timer.OnComplete = new Callback(OnTimerCompleted);
+                timer.OnComplete = OnTimerCompleted;
                 // Only the shown-state timer gets an update callback, so the countdown text
                 // changes only while the badge is visible.
-                timer.OnUpdate = new Callback(OnTimerUpdate);
+                timer.OnUpdate = OnTimerUpdate;
                 timer.ScheduleTimer(new TimeSpan(0, 0, GameConfigManager.Instance.gameconfig.x2BoosterTimeRestart));
             }
             else
@@ -103,7 +103,7 @@ public class X2BoosterManager : MonoBehaviour
                     timer.Invalidate();
                 }
                 timer = new Timer(Key + "timer");
-                timer.OnComplete = new Callback(OnTimerCompleted);
+                timer.OnComplete = OnTimerCompleted;
                 timer.ScheduleTimer(new TimeSpan(0, 0, GameConfigManager.Instance.gameconfig.x2BoosterTimeRestart));
             }
 
@@ -186,7 +186,7 @@ public class X2BoosterManager : MonoBehaviour
             timer.Invalidate();
         }
         timer = new Timer(Key + "timer");
-        timer.OnComplete = new Callback(OnTimerCompleted);
+        timer.OnComplete = OnTimerCompleted;
         // A tapped badge waits the new-restart delay rather than the usual restart delay.
         timer.ScheduleTimer(new TimeSpan(0, 0, GameConfigManager.Instance.gameconfig.x2BoosterNewTimeRestart));
     }
